@@ -1,0 +1,15 @@
+// The texture drawn as it is.
+sampler TextureSampler : register(s0);
+
+float4 DrawPS(float2 texCoord : TEXCOORD0) : COLOR0
+{
+    return tex2D(TextureSampler, texCoord);
+}
+
+technique Draw
+{
+    pass Pass1
+    {
+        PixelShader = compile ps_2_0 DrawPS();
+    }
+}
