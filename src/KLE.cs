@@ -811,9 +811,8 @@ for (int sq = 1; sq <= 2; ++sq) {
           if(pri == 0) bitmapx = 1; else bitmapx = -1;
         }
       spriteBatch.Begin();
-       // The colour passes the light's W,X,Y,Z channels in as R,G,B,A. bitmapx and bitmapy are
-       // computed but not used here.
-       spriteBatch.Draw(square, new Vector2(88 + (int)(pri*185), 88 + (int)(sec*109)), null, new Color((byte)(diffuseLightColor.W * 255f), (byte)(diffuseLightColor.X * 255f), (byte)(diffuseLightColor.Y * 255f), (byte)(diffuseLightColor.Z * 255f)), 0f, new Vector2(square.Width/2, square.Height/2), 0.5f, SpriteEffects.None, 0);
+       // bitmapx and bitmapy are computed but not used here.
+       spriteBatch.Draw(square, new Vector2(88 + (int)(pri*185), 88 + (int)(sec*109)), null, new Color((byte)(diffuseLightColor.X * 255f), (byte)(diffuseLightColor.Y * 255f), (byte)(diffuseLightColor.Z * 255f), (byte)(diffuseLightColor.W * 255f)), 0f, new Vector2(square.Width/2, square.Height/2), 0.5f, SpriteEffects.None, 0);
        spriteBatch.End();
 }
 
@@ -1462,8 +1461,7 @@ if(timer >= 81500 && timer < 82600) {
         overlayTexture = new Texture2D(GraphicsDevice, 1, 1, 1, TextureUsage.None, SurfaceFormat.Color);
         overlayTexture.SetData<Color>(new Color[] { new Color(Convert.ToByte(r), Convert.ToByte(g), Convert.ToByte(b), Convert.ToByte(color)), });
         overlaySpriteBatch.Begin();
-        // The overlay rectangle starts at y = 1, so it leaves the top pixel row uncovered.
-        overlaySpriteBatch.Draw(overlayTexture, new Rectangle(0, 1, graphics.GraphicsDevice.Viewport.Width, graphics.GraphicsDevice.Viewport.Height), Color.White);
+        overlaySpriteBatch.Draw(overlayTexture, new Rectangle(0, 0, graphics.GraphicsDevice.Viewport.Width, graphics.GraphicsDevice.Viewport.Height), Color.White);
         overlaySpriteBatch.End();
       }
   }
