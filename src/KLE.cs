@@ -1449,7 +1449,7 @@ if(timer >= 81500 && timer < 82600) {
 
   /// <summary>
   /// fade 1 ramps alpha from 0 to 255 over [start, end], and anything else ramps it from 255 to 0.
-  /// A new 1×1 texture is made on every call that draws.
+  /// A new 1×1 texture is made on every call that draws, and the one before it is disposed.
   /// </summary>
   void fader(long timer, int start, int end, int r, int g, int b, int fade) {
       int color;
@@ -1458,6 +1458,7 @@ if(timer >= 81500 && timer < 82600) {
         color = (int)(((double)(timer - start) / (double)(end - start)) * 255);
         else
         color = (int)(((double)(end - start - (timer - start)) / (double)(end - start)) * 255);
+        if (overlayTexture != null) overlayTexture.Dispose();
         overlayTexture = new Texture2D(GraphicsDevice, 1, 1, 1, TextureUsage.None, SurfaceFormat.Color);
         overlayTexture.SetData<Color>(new Color[] { new Color(Convert.ToByte(r), Convert.ToByte(g), Convert.ToByte(b), Convert.ToByte(color)), });
         overlaySpriteBatch.Begin();

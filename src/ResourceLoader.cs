@@ -30,12 +30,15 @@ namespace TelvaTra
 
             byteData = new byte[stream.Length];
             stream.Read(byteData, 0, (int)stream.Length);
+            stream.Close();
             // ASCII decoding maps any byte above 127 to '?', so effect source must be plain ASCII.
             stringData = encoder.GetString(byteData);
 
-            // Compilation runs outside the try block, so its exceptions reach the caller instead
-            // of the message box.
+            // Compilation runs outside the try block, so its exceptions and errors reach the caller
+            // instead of the message box.
             compiledEffect = Effect.CompileEffectFromSource(stringData, null, null, CompilerOptions.None, Microsoft.Xna.Framework.TargetPlatform.Windows);
+            if (!compiledEffect.Success)
+                throw new InvalidOperationException(compiledEffect.ErrorsAndWarnings);
 
             try
             {

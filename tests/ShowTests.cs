@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using TelvaTra;
@@ -56,6 +57,26 @@ namespace KLE.Tests
                 Keyboard.SetKey(Keys.Escape, false);
             }
             Assert.True(clock.Elapsed < TimeSpan.FromSeconds(10), "Run took " + clock.Elapsed);
+        }
+
+        [Fact]
+        public void AnEffectThatFailsToCompileStopsTheLoadWithItsErrors()
+        {
+            // ResourceLoader reads effects from its own assembly; this one reads Broken.fx from the tests'.
+            Type loader = typeof(TelvaTra.KLE).Assembly.GetType("TelvaTra.ResourceLoader");
+            FieldInfo assembly = loader.GetField("asm", BindingFlags.NonPublic | BindingFlags.Static);
+            object shipped = assembly.GetValue(null);
+            assembly.SetValue(null, typeof(ShowTests).Assembly);
+            try
+            {
+                TargetInvocationException error = Assert.Throws<TargetInvocationException>(
+                    () => loader.GetMethod("loadEffect").Invoke(null, new object[] { null, "Embedded.Broken.fx" }));
+                Assert.Contains("technique", error.InnerException.Message);
+            }
+            finally
+            {
+                assembly.SetValue(null, shipped);
+            }
         }
 
         [Fact]

@@ -14,10 +14,14 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         private readonly byte[] effectCode;
 
-        internal CompiledEffect(byte[] effectCode)
+        internal CompiledEffect(byte[] effectCode, string errorsAndWarnings)
         {
             this.effectCode = effectCode;
+            ErrorsAndWarnings = errorsAndWarnings;
         }
+
+        public bool Success { get { return effectCode != null; } }
+        public string ErrorsAndWarnings { get; private set; }
 
         public byte[] GetEffectCode() { return effectCode; }
     }
@@ -42,9 +46,13 @@ namespace Microsoft.Xna.Framework.Graphics
                 .Select(match => new EffectParameter(match.Groups[1].Value, match.Groups[2].Success ? int.Parse(match.Groups[2].Value) : 0)));
         }
 
+        /// <summary>Fails, with no code, where the source is not one that this stand-in can read.</summary>
         public static CompiledEffect CompileEffectFromSource(string effectFileSource, object preprocessorDefines, object includeHandler, CompilerOptions options, TargetPlatform platform)
         {
-            return new CompiledEffect(Encoding.ASCII.GetBytes(effectFileSource));
+            byte[] effectCode = Encoding.ASCII.GetBytes(effectFileSource);
+            try { new Effect(null, effectCode, options, null); }
+            catch (InvalidOperationException e) { return new CompiledEffect(null, e.Message); }
+            return new CompiledEffect(effectCode, "");
         }
 
         public EffectParameterCollection Parameters { get; private set; }

@@ -78,6 +78,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public int Height { get; private set; }
 
         public void SetData<T>(T[] data) where T : struct { }
+
+        public void Dispose() { }
     }
 
     public class ResolveTexture2D : Texture2D
