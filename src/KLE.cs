@@ -61,7 +61,7 @@ namespace TelvaTra
         long[] basicLead;
         SpriteBatch  overlaySpriteBatch;
         Texture2D    overlayTexture;
-        Model        cube;
+        Model        sphere;
         EffectParameter worldParameter;
         EffectParameter viewParameter;
         EffectParameter projectionParameter;
@@ -231,7 +231,7 @@ namespace TelvaTra
             fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2, graphics.GraphicsDevice.Viewport.Height / 2);
 
         // Drawing needs the sphere, so a load failure closes the game.
-        try { cube = content.Load<Model>("Sphere"); }
+        try { sphere = content.Load<Model>("Sphere"); }
         catch (Exception exc) { MessageBox.Show("failure: " + exc.Message + ":" + exc.StackTrace.ToString()); Exit(); }
 
             // audio
@@ -303,17 +303,17 @@ namespace TelvaTra
             long gtc = 0;
             // The file is opened in Append mode, so every press adds one millisecond timestamp to
             // the end of the sync log.
-            StreamWriter objWEmail = new StreamWriter(new FileStream("tmp.txt", FileMode.Append, FileAccess.Write));
-            objWEmail.BaseStream.Seek(0, SeekOrigin.End);
+            StreamWriter syncLog = new StreamWriter(new FileStream("tmp.txt", FileMode.Append, FileAccess.Write));
+            syncLog.BaseStream.Seek(0, SeekOrigin.End);
             gtc += gt.TotalRealTime.Minutes * (60 * 1000);
             gtc += gt.TotalRealTime.Seconds * 1000;
             gtc += gt.TotalRealTime.Milliseconds;
             // This is the same 100 ms offset that Draw adds to its clock, so logged values line up
             // with the timestamps in the beat files.
             gtc += 100;
-            objWEmail.WriteLine(gtc.ToString());
-            objWEmail.Flush();
-            objWEmail.Close();
+            syncLog.WriteLine(gtc.ToString());
+            syncLog.Flush();
+            syncLog.Close();
             debugPressed = 1;
         }
         if(key.IsKeyUp(Keys.Space)) {
@@ -544,7 +544,7 @@ namespace TelvaTra
         Vector3 modelPosition;
         modelPosition = new Vector3(0f, 0f - 0.18f, 0f + -0.7f);
         Vector3 modelRotation = new Vector3((float)(timer + 100 * Math.Sin(0.9d))/1200f, (float)(timer + 100 * Math.Sin(2d))/800, (float)(timer + 50 * Math.Sin(0d))/500);
-        drawMesh(cube, modelRotation, vertexLightingEffect, modelPosition, graphics.GraphicsDevice);
+        drawMesh(sphere, modelRotation, vertexLightingEffect, modelPosition, graphics.GraphicsDevice);
       }
 
       scrollerText = "vorn"; int charSize5 = 0;
@@ -663,7 +663,7 @@ namespace TelvaTra
         Vector3 modelPosition;
         modelPosition = new Vector3(0f, 0f - 0.18f, 0f + -1f); 
         Vector3 modelRotation = new Vector3((float)(timer + 100 * Math.Sin(0.9d))/1200f, (float)(timer + 100 * Math.Sin(2d))/800, (float)(timer + 50 * Math.Sin(0d))/500);
-        drawMesh(cube, modelRotation, vertexLightingEffect, modelPosition, graphics.GraphicsDevice);
+        drawMesh(sphere, modelRotation, vertexLightingEffect, modelPosition, graphics.GraphicsDevice);
       }
       }
     }
@@ -854,13 +854,13 @@ for (int sq = 1; sq <= 2; ++sq) {
       }
     }
     if(timer >= 33796 && timer <= 49048) {
-      // names is indexed by bleep number. It has 27 entries, so more than 27 bleep times in the
+      // words is indexed by bleep number. It has 27 entries, so more than 27 bleep times in the
       // window would throw.
-      string[] names = new String[] { "hi", "there", "all", "the", "people", "at", "birdie 19", "and", "welcome", "to", "another", "demo", "from", "vorn", "it's", "all", "bad", "party", "coding", "so", "please", "be", "gentle", "", "", "", ":)" };
+      string[] words = new String[] { "hi", "there", "all", "the", "people", "at", "birdie 19", "and", "welcome", "to", "another", "demo", "from", "vorn", "it's", "all", "bad", "party", "coding", "so", "please", "be", "gentle", "", "", "", ":)" };
       int i = 0;
       for(int i2=0; i2 < basicBleep.Length; i2++) {
       if(timer >= basicBleep[i2] - 100) {
-        scrollerText = names[i2];
+        scrollerText = words[i2];
         Color color2;
         // Lines 0–13 fade out linearly toward 41472 and lines 14 onward toward 49048. Each fade is
         // over 7576 ms, and the byte cast wraps if the timer falls far enough outside this.
@@ -1165,19 +1165,19 @@ if(timer >= 81500 && timer < 82600) {
         spriteBatch.Draw(heart, new Vector2(viewport.Width / 2 + 700 * (float)Math.Sin((i % 41 * (12.123759f + i) + timer / 10000f) * 12.225719f * Math.Sin((double)(i * 31.748192f))), viewport.Height / 2 + viewport.Height - ((timer - (106135 + i * 400)) / (10 * (float)Math.Sin((double)(i * 5.1423817f))))), null, color, (float)(((timer * Math.Sin((double)i) * 1.2f) * 3.14f + 0) / (5000 + 2500 * (float)Math.Sin((double)(i * 2.22f)))), new Vector2(heart.Width/2, heart.Height/2), 0.07f + (float)Math.Sin((double)(i * 72.48128f)) * 0.25f, SpriteEffects.None, 0);
       }
 
-      string[] author = new String[] { "outbreak", "#vorn", "katts rallylax", "konventseliten", "monokey", "fork()-ing fork()-ers", "zubbel", "trunkvax", "#uppcon", "birdie crew", "mivo", "quarn", "dysgenics", "candela", "stålverk 80", "hypercube", "retro", "yappari", "aelva", "magmatech sweden", "fairlight", "xyb", "fennox", "#hack.se", "tomtebloss", "bitsec", "drolm and #scenesat", "remix", "v3ssla and kroppo", "agigen", "the german teacher from kenny starfighter", "grr-untz", "retarded lankids", "g1immer", "pepo", "chorus", "vrilk", "frigolit", "ombra", "krel", "druv", "orbiter", "#cyberpunk", "snask and trollan", "tomas vrell/brackan", "wibbix", "#mod_shrine", "#modulez", "ALL YOU PEOPLE AT BIRDIE!!!", "...and all the fuckers who went to Outline 2009 instead :(" };
+      string[] greetings = new String[] { "outbreak", "#vorn", "katts rallylax", "konventseliten", "monokey", "fork()-ing fork()-ers", "zubbel", "trunkvax", "#uppcon", "birdie crew", "mivo", "quarn", "dysgenics", "candela", "stålverk 80", "hypercube", "retro", "yappari", "aelva", "magmatech sweden", "fairlight", "xyb", "fennox", "#hack.se", "tomtebloss", "bitsec", "drolm and #scenesat", "remix", "v3ssla and kroppo", "agigen", "the german teacher from kenny starfighter", "grr-untz", "retarded lankids", "g1immer", "pepo", "chorus", "vrilk", "frigolit", "ombra", "krel", "druv", "orbiter", "#cyberpunk", "snask and trollan", "tomas vrell/brackan", "wibbix", "#mod_shrine", "#modulez", "ALL YOU PEOPLE AT BIRDIE!!!", "...and all the fuckers who went to Outline 2009 instead :(" };
       for(int i=0; i < basicBass.Length; i++) {
         if(timer >= basicBass[i] - 100 && timer <= basicBass[i] + 4900 && i % 2 == 0) {
           // Only even bass hits count. Hit i maps to greeting (i+229)/2 - 229, so hit 458 maps to
           // 0 and hit 556 maps to 49. Anything else is skipped, which keeps the index inside the
-          // 50-entry author array.
+          // 50-entry greetings array.
           int i2 = (i + 229) / 2 - 229;
           if(i2 >= 50 || i2 < 0) continue;
           float aOP = (float)Math.Sin((double)((timer - (basicBass[i] - 100)) / (5000f) * Math.PI));
           // There are ten rows per screen, so greetings reuse rows every 10 hits. Entry 49 is
           // longer, so it is shifted left and drawn smaller.
           fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 465 - ((i2 == 49) ? 15 : 0), graphics.GraphicsDevice.Viewport.Height/2 - 250 + (i2 % 10) * 50);
-          spriteBatch.DrawString(scrollerFont, "=> " + author[i2], fontPos, new Color(255, 255, 255, (byte)(aOP * 200f)), 0, textOrigin, (i2 == 49) ? 0.5f : 0.7f, SpriteEffects.None, 0.5f);
+          spriteBatch.DrawString(scrollerFont, "=> " + greetings[i2], fontPos, new Color(255, 255, 255, (byte)(aOP * 200f)), 0, textOrigin, (i2 == 49) ? 0.5f : 0.7f, SpriteEffects.None, 0.5f);
         }
       }
       spriteBatch.End();
@@ -1235,12 +1235,12 @@ if(timer >= 81500 && timer < 82600) {
 
         // This combine pass samples the blurred bloom from renderTarget1. The original scene comes
         // from texture slot 1, which is bound later in this method to resolveTarget.
-        EffectParameterCollection Bombparameters;
-        Bombparameters = bloomCombineEffect.Parameters;
-      Bombparameters["BloomIntensity"].SetValue(Settings.BloomIntensity);
-      Bombparameters["BaseIntensity"].SetValue(Settings.BaseIntensity);
-      Bombparameters["BloomSaturation"].SetValue(Settings.BloomSaturation);
-      Bombparameters["BaseSaturation"].SetValue(Settings.BaseSaturation);
+        EffectParameterCollection combineParameters;
+        combineParameters = bloomCombineEffect.Parameters;
+      combineParameters["BloomIntensity"].SetValue(Settings.BloomIntensity);
+      combineParameters["BaseIntensity"].SetValue(Settings.BaseIntensity);
+      combineParameters["BloomSaturation"].SetValue(Settings.BloomSaturation);
+      combineParameters["BaseSaturation"].SetValue(Settings.BaseSaturation);
       // combine original display with bloom filter into renderTarget2
       DrawFullscreenQuad(renderTarget1.GetTexture(), renderTarget2, bloomCombineEffect, IntermediateBuffer.FinalResult);
     // apply pixel shader
@@ -1286,12 +1286,12 @@ if(timer >= 81500 && timer < 82600) {
       ambientLightColor = new Color((byte)5, (byte)5, (byte)105, (byte)55).ToVector4();
       ambientColorParameter.SetValue(ambientLightColor);
       lightColorParameter.SetValue(diffuseLightColor); }
-          Vector3 shader_triangle_position;
+          Vector3 spherePosition;
           // The three spheres are spaced 2 units apart, then scaled by drawMesh's (2, 2.4, 3)
           // factor.
-          shader_triangle_position = new Vector3(blx+6 + -(float)(2 * Convert.ToDouble(i)), (-4.0f), (-5.0f));
-          Vector3 rotationX = new Vector3((float)(timer + 400 * Math.Sin(i*0.9d))/1200f, (float)(timer + 400 * Math.Sin(i*2d))/800, (float)(timer + 400 * Math.Sin(i))/500);
-          drawMesh(cube, rotationX, vertexLightingEffect, shader_triangle_position, graphics.GraphicsDevice);
+          spherePosition = new Vector3(blx+6 + -(float)(2 * Convert.ToDouble(i)), (-4.0f), (-5.0f));
+          Vector3 sphereRotation = new Vector3((float)(timer + 400 * Math.Sin(i*0.9d))/1200f, (float)(timer + 400 * Math.Sin(i*2d))/800, (float)(timer + 400 * Math.Sin(i))/500);
+          drawMesh(sphere, sphereRotation, vertexLightingEffect, spherePosition, graphics.GraphicsDevice);
     }
     }
 
@@ -1381,7 +1381,7 @@ if(timer >= 81500 && timer < 82600) {
         Vector3 modelPosition;
         modelPosition = new Vector3(0f, 0f - 0.18f, 0f + -1f); 
         Vector3 modelRotation = new Vector3((float)(timer + 100 * Math.Sin(0.9d))/1200f, (float)(timer + 100 * Math.Sin(2d))/800, (float)(timer + 50 * Math.Sin(0d))/500);
-        drawMesh(cube, modelRotation, vertexLightingEffect, modelPosition, graphics.GraphicsDevice);
+        drawMesh(sphere, modelRotation, vertexLightingEffect, modelPosition, graphics.GraphicsDevice);
       }
     }
 
