@@ -125,67 +125,67 @@ namespace TelvaTra
         int a = 0;
         try {
         basicBass = new long[358];
-        using (FileStream objFR11 = new FileStream("data\\bass.txt", FileMode.Open, FileAccess.Read)) {
-        StreamReader objReader11 = new StreamReader(objFR11);
+        using (FileStream file = new FileStream("data\\bass.txt", FileMode.Open, FileAccess.Read)) {
+        StreamReader reader = new StreamReader(file);
         // This expects exactly 358 lines. A missing line gives ReadLine null, which
         // Convert.ToInt64 turns into 0, and a bad line throws. A throw drops the whole table to an
         // empty array, so the bass effects are skipped.
         for (a = 0; a <= 357; ) {
-        string strLine11 = objReader11.ReadLine();
-        basicBass[a++] = Convert.ToInt64(strLine11); }
+        string line = reader.ReadLine();
+        basicBass[a++] = Convert.ToInt64(line); }
         }
         } catch(Exception exc) { basicBass = new long[0]; MessageBox.Show(exc.Message); }
 
         try {
         basicMelody = new long[96];
-        using (FileStream objFR11 = new FileStream("data\\melody.txt", FileMode.Open, FileAccess.Read)) {
-        StreamReader objReader11 = new StreamReader(objFR11);
+        using (FileStream file = new FileStream("data\\melody.txt", FileMode.Open, FileAccess.Read)) {
+        StreamReader reader = new StreamReader(file);
         // The same pattern applies to the other beat files: the fixed count must match the file.
         // On any exception the array becomes empty, and the loops in Draw simply do nothing.
         for (a = 0; a <= 95; ) {
-        string strLine11 = objReader11.ReadLine();
-        basicMelody[a++] = Convert.ToInt64(strLine11); }
+        string line = reader.ReadLine();
+        basicMelody[a++] = Convert.ToInt64(line); }
         }
         } catch { basicMelody = new long[0]; }
 
         try {
         basicLead = new long[88];
-        using (FileStream objFR11 = new FileStream("data\\lead.txt", FileMode.Open, FileAccess.Read)) {
-        StreamReader objReader11 = new StreamReader(objFR11);
+        using (FileStream file = new FileStream("data\\lead.txt", FileMode.Open, FileAccess.Read)) {
+        StreamReader reader = new StreamReader(file);
         for (a = 0; a <= 87; ) {
-        string strLine11 = objReader11.ReadLine();
-        basicLead[a++] = Convert.ToInt64(strLine11); }
+        string line = reader.ReadLine();
+        basicLead[a++] = Convert.ToInt64(line); }
         }
         } catch { basicLead = new long[0]; }
 
         try {
         basicBleep = new long[40];
-        using (FileStream objFR11 = new FileStream("data\\bleep.txt", FileMode.Open, FileAccess.Read)) {
-        StreamReader objReader11 = new StreamReader(objFR11);
+        using (FileStream file = new FileStream("data\\bleep.txt", FileMode.Open, FileAccess.Read)) {
+        StreamReader reader = new StreamReader(file);
         for (a = 0; a <= 39; ) {
-        string strLine11 = objReader11.ReadLine();
-        basicBleep[a++] = Convert.ToInt64(strLine11); }
+        string line = reader.ReadLine();
+        basicBleep[a++] = Convert.ToInt64(line); }
         }
         } catch { basicBleep = new long[0]; }
 
         try {
         basicVocals = new long[109];
-        using (FileStream objFR11 = new FileStream("data\\vocals.txt", FileMode.Open, FileAccess.Read)) {
-        StreamReader objReader11 = new StreamReader(objFR11);
+        using (FileStream file = new FileStream("data\\vocals.txt", FileMode.Open, FileAccess.Read)) {
+        StreamReader reader = new StreamReader(file);
         for (a = 0; a <= 108; ) {
-        string strLine11 = objReader11.ReadLine();
-        basicVocals[a++] = Convert.ToInt64(strLine11); }
+        string line = reader.ReadLine();
+        basicVocals[a++] = Convert.ToInt64(line); }
         }
         } catch { basicVocals = new long[0]; }
 
         try {
         // Eight scene times are read here, but Draw does not read basicScenes.
         basicScenes = new long[8];
-        using (FileStream objFR11 = new FileStream("data\\scenes.txt", FileMode.Open, FileAccess.Read)) {
-        StreamReader objReader11 = new StreamReader(objFR11);
+        using (FileStream file = new FileStream("data\\scenes.txt", FileMode.Open, FileAccess.Read)) {
+        StreamReader reader = new StreamReader(file);
         for (a = 0; a <= 7; ) {
-        string strLine11 = objReader11.ReadLine();
-        basicScenes[a++] = Convert.ToInt64(strLine11); }
+        string line = reader.ReadLine();
+        basicScenes[a++] = Convert.ToInt64(line); }
         }
         } catch { basicScenes = new long[0]; }
 
@@ -300,18 +300,18 @@ namespace TelvaTra
         // debugPressed latches each Space press, so holding the key writes only one line until the
         // key is released.
         if(key.IsKeyDown(Keys.Space) && debugPressed == 0) { 
-            long gtc = 0;
+            long syncTime = 0;
             // The file is opened in Append mode, so every press adds one millisecond timestamp to
             // the end of the sync log.
             StreamWriter syncLog = new StreamWriter(new FileStream("tmp.txt", FileMode.Append, FileAccess.Write));
             syncLog.BaseStream.Seek(0, SeekOrigin.End);
-            gtc += gt.TotalRealTime.Minutes * (60 * 1000);
-            gtc += gt.TotalRealTime.Seconds * 1000;
-            gtc += gt.TotalRealTime.Milliseconds;
+            syncTime += gt.TotalRealTime.Minutes * (60 * 1000);
+            syncTime += gt.TotalRealTime.Seconds * 1000;
+            syncTime += gt.TotalRealTime.Milliseconds;
             // This is the same 100 ms offset that Draw adds to its clock, so logged values line up
             // with the timestamps in the beat files.
-            gtc += 100;
-            syncLog.WriteLine(gtc.ToString());
+            syncTime += 100;
+            syncLog.WriteLine(syncTime.ToString());
             syncLog.Flush();
             syncLog.Close();
             debugPressed = 1;
@@ -447,10 +447,10 @@ namespace TelvaTra
 
 
     if(timer < 16741) {
-      scrollerText = "vorn"; int charSize5 = 0;
+      scrollerText = "vorn"; int letterOffset = 0;
       spriteBatch.Begin();
       for (int i2=0; i2 < scrollerText.Length; i2++) {
-      // Each window blanks some letters of the title, but the letter still advances charSize5, so
+      // Each window blanks some letters of the title, but the letter still advances letterOffset, so
       // the remaining letters keep their places.
       if((timer >= 3500 && timer <= 3600 && i2 % 2 > 0)
       || (timer >= 4900 && timer <= 5000 && i2 % 3 > 0)
@@ -461,45 +461,45 @@ namespace TelvaTra
       || (timer >= 10500 && timer <= 10600 && (i2 == 1 || i2 == 3))
       || (timer >= 13000 && timer <= 13100 && i2 > 0)
       || (timer >= 13900 && timer <= 14000)
-      ) { charSize5 += (i2 == 1 ? 57 : 70); continue; }
-      string guyy35 = scrollerText.Substring(i2, 1);
-      int effect88 = 0;
-      if(timer >= 8000 && timer <= 8300) effect88 = 1;
-      charSize5 += (i2 == 1 ? 57 : 70);
-      // effect88 is only set between 8000 and 8300, when letters jitter by up to ±1 px on a sine
+      ) { letterOffset += (i2 == 1 ? 57 : 70); continue; }
+      string letter = scrollerText.Substring(i2, 1);
+      int jitter = 0;
+      if(timer >= 8000 && timer <= 8300) jitter = 1;
+      letterOffset += (i2 == 1 ? 57 : 70);
+      // jitter is only set between 8000 and 8300, when letters jitter by up to ±1 px on a sine
       // with a 20 ms period.
-      fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 100 + charSize5 + (int)(effect88 * Math.Sin((double)(MathHelper.TwoPi*timer/20))), graphics.GraphicsDevice.Viewport.Height/2 - 50);
-      spriteBatch.DrawString(evenFont, guyy35, fontPos, Color.White, 0, textOrigin, 1f, SpriteEffects.None, 0.5f);
+      fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 100 + letterOffset + (int)(jitter * Math.Sin((double)(MathHelper.TwoPi*timer/20))), graphics.GraphicsDevice.Viewport.Height/2 - 50);
+      spriteBatch.DrawString(evenFont, letter, fontPos, Color.White, 0, textOrigin, 1f, SpriteEffects.None, 0.5f);
       }
       spriteBatch.End();
     }
     if(timer < 16741) {
-      scrollerText = "we love spheres"; int charSize5 = 0;
+      scrollerText = "we love spheres"; int letterOffset = 0;
       spriteBatch.Begin();
       for (int i2=0; i2 < scrollerText.Length; i2++) {
-      string guyy35 = scrollerText.Substring(i2,1);
+      string letter = scrollerText.Substring(i2,1);
       // These are per-letter kerning steps for "we love spheres". Index 2 and 7, the spaces, fall
       // to the default of 20.
       switch(i2) {
-        case 0: charSize5 += 0; break;
-        case 1: charSize5 += 50; break;
-        case 3: charSize5 += 30; break;
-        case 4: charSize5 += 10; break;
-        case 5: charSize5 += 30; break;
-        case 6: charSize5 += 33; break;
-        case 8: charSize5 += 30; break;
-        case 9: charSize5 += 34; break;
-        case 10: charSize5 += 35; break;
-        case 11: charSize5 += 35; break;
-        case 12: charSize5 += 32; break;
-        case 13: charSize5 += 20; break;
-        case 14: charSize5 += 33; break;
-        case 15: charSize5 += 30; break;
-        case 16: charSize5 += 5; break;
-        default: charSize5 += 20; break;
+        case 0: letterOffset += 0; break;
+        case 1: letterOffset += 50; break;
+        case 3: letterOffset += 30; break;
+        case 4: letterOffset += 10; break;
+        case 5: letterOffset += 30; break;
+        case 6: letterOffset += 33; break;
+        case 8: letterOffset += 30; break;
+        case 9: letterOffset += 34; break;
+        case 10: letterOffset += 35; break;
+        case 11: letterOffset += 35; break;
+        case 12: letterOffset += 32; break;
+        case 13: letterOffset += 20; break;
+        case 14: letterOffset += 33; break;
+        case 15: letterOffset += 30; break;
+        case 16: letterOffset += 5; break;
+        default: letterOffset += 20; break;
       }
-      fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 150 + charSize5, graphics.GraphicsDevice.Viewport.Height/2 - 80);
-      spriteBatch.DrawString(evenFont, guyy35, fontPos, new Color(50,50,255), 0, textOrigin, 0.5f, SpriteEffects.None, 0.5f);
+      fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 150 + letterOffset, graphics.GraphicsDevice.Viewport.Height/2 - 80);
+      spriteBatch.DrawString(evenFont, letter, fontPos, new Color(50,50,255), 0, textOrigin, 0.5f, SpriteEffects.None, 0.5f);
       }
     spriteBatch.End();
     }
@@ -532,13 +532,13 @@ namespace TelvaTra
       fadeTo = (fadeTo < 0 ? 0 : fadeTo);
       // Red is multiplied by 5 and capped, so the colour reaches full red well before green and
       // blue.
-      Color fade5 = new Color((byte)(fadeTo * 5 < 255 ? fadeTo*5 : 255), (byte)(fadeTo), (byte)(fadeTo));
+      Color fadeColor = new Color((byte)(fadeTo * 5 < 255 ? fadeTo*5 : 255), (byte)(fadeTo), (byte)(fadeTo));
       if(fadeTo != 0)
       {
         // Each channel is doubled with a cap of 255, because a byte cast on its own would wrap
         // around.
-        diffuseLightColor = new Color((byte)(fade5.R * 2 > 255 ? 255 : fade5.R * 2), (byte)(fade5.G * 2 > 255 ? 255 : fade5.G * 2), (byte)(fade5.B * 2 > 255 ? 255 : fade5.B * 2), (byte)10).ToVector4();
-        ambientLightColor = new Color((byte)fade5.R, (byte)fade5.G, (byte)fade5.B, (byte)5).ToVector4();
+        diffuseLightColor = new Color((byte)(fadeColor.R * 2 > 255 ? 255 : fadeColor.R * 2), (byte)(fadeColor.G * 2 > 255 ? 255 : fadeColor.G * 2), (byte)(fadeColor.B * 2 > 255 ? 255 : fadeColor.B * 2), (byte)10).ToVector4();
+        ambientLightColor = new Color((byte)fadeColor.R, (byte)fadeColor.G, (byte)fadeColor.B, (byte)5).ToVector4();
         ambientColorParameter.SetValue(ambientLightColor);
         lightColorParameter.SetValue(diffuseLightColor);
         Vector3 modelPosition;
@@ -547,73 +547,73 @@ namespace TelvaTra
         drawMesh(sphere, modelRotation, vertexLightingEffect, modelPosition, graphics.GraphicsDevice);
       }
 
-      scrollerText = "vorn"; int charSize5 = 0;
+      scrollerText = "vorn"; int letterOffset = 0;
       spriteBatch.Begin();
       for (int i2=0; i2 < scrollerText.Length; i2++) {
-      string guyy35 = scrollerText.Substring(i2, 1);
-      charSize5 += (i2 == 1 ? 57 : 70);
-      fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 100 + charSize5, graphics.GraphicsDevice.Viewport.Height/2 - 140);
-      spriteBatch.DrawString(evenFont, guyy35, fontPos, Color.White, 0, textOrigin, 1f, SpriteEffects.None, 0.5f);
+      string letter = scrollerText.Substring(i2, 1);
+      letterOffset += (i2 == 1 ? 57 : 70);
+      fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 100 + letterOffset, graphics.GraphicsDevice.Viewport.Height/2 - 140);
+      spriteBatch.DrawString(evenFont, letter, fontPos, Color.White, 0, textOrigin, 1f, SpriteEffects.None, 0.5f);
       }
     
       if(timer >= 160000) {
-        charSize5 = 0;
+        letterOffset = 0;
         scrollerText = "2009";
         for (int i2=0; i2 < scrollerText.Length; i2++) {
-        string guyy35 = scrollerText.Substring(i2, 1);
-        charSize5 += (i2 == 1 ? 57 : 70);
-        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 100 + charSize5, graphics.GraphicsDevice.Viewport.Height/2 - 32);
-        spriteBatch.DrawString(evenFont, guyy35, fontPos, fade5, 0, textOrigin, 1f, SpriteEffects.None, 0.5f);
+        string letter = scrollerText.Substring(i2, 1);
+        letterOffset += (i2 == 1 ? 57 : 70);
+        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 100 + letterOffset, graphics.GraphicsDevice.Viewport.Height/2 - 32);
+        spriteBatch.DrawString(evenFont, letter, fontPos, fadeColor, 0, textOrigin, 1f, SpriteEffects.None, 0.5f);
         }
       }
 
       if(timer >= 160000) {
-        scrollerText = "we love spheres"; charSize5 = 0;
+        scrollerText = "we love spheres"; letterOffset = 0;
         for (int i2=0; i2 < scrollerText.Length; i2++) {
-        string guyy35 = scrollerText.Substring(i2,1);
+        string letter = scrollerText.Substring(i2,1);
         switch(i2) {
-          case 0: charSize5 += 0; break;
-          case 1: charSize5 += 50; break;
-          case 3: charSize5 += 30; break;
-          case 4: charSize5 += 10; break;
-          case 5: charSize5 += 30; break;
-          case 6: charSize5 += 33; break;
-          case 8: charSize5 += 30; break;
-          case 9: charSize5 += 34; break;
-          case 10: charSize5 += 35; break;
-          case 11: charSize5 += 35; break;
-          case 12: charSize5 += 32; break;
-          case 13: charSize5 += 20; break;
-          case 14: charSize5 += 33; break;
-          case 15: charSize5 += 30; break;
-          case 16: charSize5 += 5; break;
-          default: charSize5 += 20; break;
+          case 0: letterOffset += 0; break;
+          case 1: letterOffset += 50; break;
+          case 3: letterOffset += 30; break;
+          case 4: letterOffset += 10; break;
+          case 5: letterOffset += 30; break;
+          case 6: letterOffset += 33; break;
+          case 8: letterOffset += 30; break;
+          case 9: letterOffset += 34; break;
+          case 10: letterOffset += 35; break;
+          case 11: letterOffset += 35; break;
+          case 12: letterOffset += 32; break;
+          case 13: letterOffset += 20; break;
+          case 14: letterOffset += 33; break;
+          case 15: letterOffset += 30; break;
+          case 16: letterOffset += 5; break;
+          default: letterOffset += 20; break;
         }
-        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 150 + charSize5, graphics.GraphicsDevice.Viewport.Height/2 + 83);
-        // R and B are swapped from fade5 to tint this line differently.
-        spriteBatch.DrawString(evenFont, guyy35, fontPos, new Color(fade5.B, fade5.G, fade5.R, fade5.A), 0, textOrigin, 0.5f, SpriteEffects.None, 0.5f);
+        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 150 + letterOffset, graphics.GraphicsDevice.Viewport.Height/2 + 83);
+        // R and B are swapped from fadeColor to tint this line differently.
+        spriteBatch.DrawString(evenFont, letter, fontPos, new Color(fadeColor.B, fadeColor.G, fadeColor.R, fadeColor.A), 0, textOrigin, 0.5f, SpriteEffects.None, 0.5f);
         }
       }
       if(timer >= 163200) {
-        charSize5 = 0;
+        letterOffset = 0;
         scrollerText = "... and you";
         for (int i2=0; i2 < scrollerText.Length; i2++) {
-        string guyy35 = scrollerText.Substring(i2,1);
+        string letter = scrollerText.Substring(i2,1);
         switch(i2) {
-          case 0: charSize5 += 0; break;
-          case 1: charSize5 += 15; break;
-          case 2: charSize5 += 15; break;
-          case 4: charSize5 += 0; break;
-          case 5: charSize5 += 36; break;
-          case 6: charSize5 += 30; break;
-          case 7: charSize5 += 20; break;
-          case 8: charSize5 += 30; break;
-          case 9: charSize5 += 30; break;
-          case 10: charSize5 += 30; break;
-          default: charSize5 += 20; break;
+          case 0: letterOffset += 0; break;
+          case 1: letterOffset += 15; break;
+          case 2: letterOffset += 15; break;
+          case 4: letterOffset += 0; break;
+          case 5: letterOffset += 36; break;
+          case 6: letterOffset += 30; break;
+          case 7: letterOffset += 20; break;
+          case 8: letterOffset += 30; break;
+          case 9: letterOffset += 30; break;
+          case 10: letterOffset += 30; break;
+          default: letterOffset += 20; break;
         }
-        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 + 36 + charSize5, graphics.GraphicsDevice.Viewport.Height/2 + 130);
-        spriteBatch.DrawString(evenFont, guyy35, fontPos, new Color(fade5.B, fade5.G, fade5.R, fade5.A), 0, textOrigin, 0.5f, SpriteEffects.None, 0.5f);
+        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 + 36 + letterOffset, graphics.GraphicsDevice.Viewport.Height/2 + 130);
+        spriteBatch.DrawString(evenFont, letter, fontPos, new Color(fadeColor.B, fadeColor.G, fadeColor.R, fadeColor.A), 0, textOrigin, 0.5f, SpriteEffects.None, 0.5f);
         }
       }
 
@@ -653,11 +653,11 @@ namespace TelvaTra
       fadeTo = (long)(255d - Math.Sin((double)((timer - 18030) / 10d) / 50d) * 255d);
       fadeTo = (fadeTo > 255 ? 255 : fadeTo);
       fadeTo = (fadeTo < 0 ? 0 : fadeTo);
-      Color fade5 = new Color((byte)fadeTo, (byte)fadeTo, (byte)fadeTo);
+      Color fadeColor = new Color((byte)fadeTo, (byte)fadeTo, (byte)fadeTo);
       if(fadeTo != 255)
       {
-        diffuseLightColor = new Color((byte)(fade5.R * 2 > 255 ? 255 : fade5.R * 2), (byte)(fade5.G * 2 > 255 ? 255 : fade5.G * 2), (byte)(fade5.B * 2 > 255 ? 255 : fade5.B * 2), (byte)200).ToVector4();
-        ambientLightColor = new Color((byte)fade5.R, (byte)fade5.G, (byte)fade5.B, (byte)105).ToVector4();
+        diffuseLightColor = new Color((byte)(fadeColor.R * 2 > 255 ? 255 : fadeColor.R * 2), (byte)(fadeColor.G * 2 > 255 ? 255 : fadeColor.G * 2), (byte)(fadeColor.B * 2 > 255 ? 255 : fadeColor.B * 2), (byte)200).ToVector4();
+        ambientLightColor = new Color((byte)fadeColor.R, (byte)fadeColor.G, (byte)fadeColor.B, (byte)105).ToVector4();
         ambientColorParameter.SetValue(ambientLightColor);
         lightColorParameter.SetValue(diffuseLightColor);
         Vector3 modelPosition;
@@ -671,23 +671,23 @@ namespace TelvaTra
     if(timer >= 20737 && timer <= 43429) { 
       // This maps melodySine from [-1, 1] to [0, 1], which drives how far the sphere pushes toward
       // the camera.
-      float sOP = (float)(melodySine + 1)/2f;
+      float spherePush = (float)(melodySine + 1)/2f;
       if(timer >= 22000 && timer <= 31796) {
-        float fadeFade = (float)Math.Sin((double)((timer - 22000f) / 9796f * Math.PI));
+        float textFade = (float)Math.Sin((double)((timer - 22000f) / 9796f * Math.PI));
         spriteBatch.Begin();
         fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 545, graphics.GraphicsDevice.Viewport.Height/2 - 25);
-        spriteBatch.DrawString(evenFont, "the one who gapes for mad birds, can't see the forest because of all the trees", fontPos, new Color(100, 20, 100, (byte)(fadeFade * 100f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
+        spriteBatch.DrawString(evenFont, "the one who gapes for mad birds, can't see the forest because of all the trees", fontPos, new Color(100, 20, 100, (byte)(textFade * 100f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
         fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 550, graphics.GraphicsDevice.Viewport.Height/2 - 30);
-        spriteBatch.DrawString(evenFont, "the one who gapes for mad birds, can't see the forest because of all the trees", fontPos, new Color(200, 200, 200, (byte)(fadeFade * 255f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
+        spriteBatch.DrawString(evenFont, "the one who gapes for mad birds, can't see the forest because of all the trees", fontPos, new Color(200, 200, 200, (byte)(textFade * 255f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
         spriteBatch.End();
       }
       if(timer >= 26000 && timer <= 31796) {
-        float fadeFade = (float)Math.Sin((double)((timer - 26000f) / 5796f * Math.PI));
+        float textFade = (float)Math.Sin((double)((timer - 26000f) / 5796f * Math.PI));
         spriteBatch.Begin();
         fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 475, graphics.GraphicsDevice.Viewport.Height/2 + 15);
-        spriteBatch.DrawString(evenFont, "-- den som gapar efter galen fågel, ser inte skogen för alla träd --", fontPos, new Color(100, 20, 100, (byte)(fadeFade * 100f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
+        spriteBatch.DrawString(evenFont, "-- den som gapar efter galen fågel, ser inte skogen för alla träd --", fontPos, new Color(100, 20, 100, (byte)(textFade * 100f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
         fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 480, graphics.GraphicsDevice.Viewport.Height/2 + 10);
-        spriteBatch.DrawString(evenFont, "-- den som gapar efter galen fågel, ser inte skogen för alla träd --", fontPos, new Color(200, 200, 200, (byte)(fadeFade * 255f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
+        spriteBatch.DrawString(evenFont, "-- den som gapar efter galen fågel, ser inte skogen för alla träd --", fontPos, new Color(200, 200, 200, (byte)(textFade * 255f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
         spriteBatch.End();
       }
       if(sceneNo > 0)
@@ -735,34 +735,34 @@ namespace TelvaTra
       // The scatter for consecutive notes here is over 28 slots. Case 27 and higher fall to
       // default, the centre.
       switch((int)(sceneNo * 13.237419f / 3.157263f) % 28) {
-        case 0: modelPosition = new Vector3(-7.2f, -0.18f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 1: modelPosition = new Vector3(-7.2f, 2.13f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 2: modelPosition = new Vector3(-5.2f, 2.13f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 3: modelPosition = new Vector3(-2.5f, 2.13f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 4: modelPosition = new Vector3(7.2f, 2.13f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 5: modelPosition = new Vector3(5.2f, 2.13f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 6: modelPosition = new Vector3(2.5f, 2.13f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 7: modelPosition = new Vector3(0, 2.13f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 8: modelPosition = new Vector3(0, -2.5f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 9: modelPosition = new Vector3(0f, -4.8f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 10: modelPosition = new Vector3(-5.2f, -0.18f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 11: modelPosition = new Vector3(-2.5f, -0.18f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 12: modelPosition = new Vector3(2.5f, -0.18f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 13: modelPosition = new Vector3(5.2f, -0.18f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 14: modelPosition = new Vector3(7.2f, -0.18f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 15: modelPosition = new Vector3(2.5f, -2.5f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 16: modelPosition = new Vector3(-2.5f, -2.5f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 17: modelPosition = new Vector3(-5.2f, -2.5f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 18: modelPosition = new Vector3(5.2f, -2.5f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 19: modelPosition = new Vector3(7.2f, -2.5f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 20: modelPosition = new Vector3(-7.2f, -2.5f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 21: modelPosition = new Vector3(2.5f, -4.8f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 22: modelPosition = new Vector3(-2.5f, -4.8f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 23: modelPosition = new Vector3(-5.2f, -4.8f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 24: modelPosition = new Vector3(5.2f, -4.8f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 25: modelPosition = new Vector3(7.2f, -4.8f, 0f + -0.2f*(float)sOP + -5f); break;
-        case 26: modelPosition = new Vector3(-7.2f, -4.8f, 0f + -0.2f*(float)sOP + -5f); break;
-        default: modelPosition = new Vector3(0f, 0f - 0.18f, 0f + -0.2f*(float)sOP + -5f); break;
+        case 0: modelPosition = new Vector3(-7.2f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 1: modelPosition = new Vector3(-7.2f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 2: modelPosition = new Vector3(-5.2f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 3: modelPosition = new Vector3(-2.5f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 4: modelPosition = new Vector3(7.2f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 5: modelPosition = new Vector3(5.2f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 6: modelPosition = new Vector3(2.5f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 7: modelPosition = new Vector3(0, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 8: modelPosition = new Vector3(0, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 9: modelPosition = new Vector3(0f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 10: modelPosition = new Vector3(-5.2f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 11: modelPosition = new Vector3(-2.5f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 12: modelPosition = new Vector3(2.5f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 13: modelPosition = new Vector3(5.2f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 14: modelPosition = new Vector3(7.2f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 15: modelPosition = new Vector3(2.5f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 16: modelPosition = new Vector3(-2.5f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 17: modelPosition = new Vector3(-5.2f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 18: modelPosition = new Vector3(5.2f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 19: modelPosition = new Vector3(7.2f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 20: modelPosition = new Vector3(-7.2f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 21: modelPosition = new Vector3(2.5f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 22: modelPosition = new Vector3(-2.5f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 23: modelPosition = new Vector3(-5.2f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 24: modelPosition = new Vector3(5.2f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 25: modelPosition = new Vector3(7.2f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 26: modelPosition = new Vector3(-7.2f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
+        default: modelPosition = new Vector3(0f, 0f - 0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
       }
 
       Vector3 modelRotation = new Vector3((float)(timer + 100 * Math.Sin(0.9d))/12000f, (float)(timer + 100 * Math.Sin(2d))/8000, (float)(timer + 50 * Math.Sin(0d))/5000);
@@ -770,49 +770,49 @@ namespace TelvaTra
       lightColorParameter.SetValue(diffuseLightColor);
 
 for (int sq = 1; sq <= 2; ++sq) {
-      int pri = 0, sec = 0;
+      int column = 0, row = 0;
       // With sq = 1, 22/sq is 22 and the index is sceneNo+20 mod 22. With sq = 2 it is sceneNo+31
       // mod 22. This gives two squares 11 steps apart on a 22-step loop around a 7x6 grid border.
       switch((sceneNo + 20 + 22 / sq) % 22) {
-        case 0: pri = 1; sec = 0; break;
-        case 1: pri = 2; sec = 0; break;
-        case 2: pri = 3; sec = 0; break;
-        case 3: pri = 4; sec = 0; break;
-        case 4: pri = 5; sec = 0; break;
-        case 5: pri = 6; sec = 0; break;
+        case 0: column = 1; row = 0; break;
+        case 1: column = 2; row = 0; break;
+        case 2: column = 3; row = 0; break;
+        case 3: column = 4; row = 0; break;
+        case 4: column = 5; row = 0; break;
+        case 5: column = 6; row = 0; break;
 
-        case 6: pri = 6; sec = 1; break;
-        case 7: pri = 6; sec = 2; break;
-        case 8: pri = 6; sec = 3; break;
-        case 9: pri = 6; sec = 4; break;
-        case 10: pri = 6; sec = 5; break;
+        case 6: column = 6; row = 1; break;
+        case 7: column = 6; row = 2; break;
+        case 8: column = 6; row = 3; break;
+        case 9: column = 6; row = 4; break;
+        case 10: column = 6; row = 5; break;
 
-        case 11: pri = 5; sec = 5; break;
-        case 12: pri = 4; sec = 5; break;
-        case 13: pri = 3; sec = 5; break;
-        case 14: pri = 2; sec = 5; break;
-        case 15: pri = 1; sec = 5; break;
-        case 16: pri = 0; sec = 5; break;
+        case 11: column = 5; row = 5; break;
+        case 12: column = 4; row = 5; break;
+        case 13: column = 3; row = 5; break;
+        case 14: column = 2; row = 5; break;
+        case 15: column = 1; row = 5; break;
+        case 16: column = 0; row = 5; break;
 
-        case 17: pri = 0; sec = 4; break;
-        case 18: pri = 0; sec = 3; break;
-        case 19: pri = 0; sec = 2; break;
-        case 20: pri = 0; sec = 1; break;
-        case 21: pri = 0; sec = 0; break;
+        case 17: column = 0; row = 4; break;
+        case 18: column = 0; row = 3; break;
+        case 19: column = 0; row = 2; break;
+        case 20: column = 0; row = 1; break;
+        case 21: column = 0; row = 0; break;
       }
       int bitmapy;
       int bitmapx;
-        if(pri == 0 || pri == 6) bitmapy = 0;
+        if(column == 0 || column == 6) bitmapy = 0;
         else {
-          if(sec == 0) bitmapy = 1; else bitmapy = -1;
+          if(row == 0) bitmapy = 1; else bitmapy = -1;
         }
-        if(sec == 0 || sec == 5) bitmapx = 0;
+        if(row == 0 || row == 5) bitmapx = 0;
         else {
-          if(pri == 0) bitmapx = 1; else bitmapx = -1;
+          if(column == 0) bitmapx = 1; else bitmapx = -1;
         }
       spriteBatch.Begin();
        // bitmapx and bitmapy are computed but not used here.
-       spriteBatch.Draw(square, new Vector2(88 + (int)(pri*185), 88 + (int)(sec*109)), null, new Color((byte)(diffuseLightColor.X * 255f), (byte)(diffuseLightColor.Y * 255f), (byte)(diffuseLightColor.Z * 255f), (byte)(diffuseLightColor.W * 255f)), 0f, new Vector2(square.Width/2, square.Height/2), 0.5f, SpriteEffects.None, 0);
+       spriteBatch.Draw(square, new Vector2(88 + (int)(column*185), 88 + (int)(row*109)), null, new Color((byte)(diffuseLightColor.X * 255f), (byte)(diffuseLightColor.Y * 255f), (byte)(diffuseLightColor.Z * 255f), (byte)(diffuseLightColor.W * 255f)), 0f, new Vector2(square.Width/2, square.Height/2), 0.5f, SpriteEffects.None, 0);
        spriteBatch.End();
 }
 
@@ -824,26 +824,26 @@ for (int sq = 1; sq <= 2; ++sq) {
         if(timer >= basicVocals[i] - 100 && timer <= basicVocals[i] + 1300) {
           // The half sine spans the whole 1400 ms window, peaking at 0.5 in the middle. The alpha
           // then goes from 0 up to 100 and back to 0.
-          float aOP = (float)Math.Sin((double)((timer - (basicVocals[i] - 100)) / (1400f) * Math.PI)) / 2;
+          float opacity = (float)Math.Sin((double)((timer - (basicVocals[i] - 100)) / (1400f) * Math.PI)) / 2;
           Color color;
           switch((int)(i * 32.63742f / 2.157263f) % 8) {
-            case 0: color = new Color((byte)255, (byte)100, (byte)100, (byte)(200f * aOP)); break;
+            case 0: color = new Color((byte)255, (byte)100, (byte)100, (byte)(200f * opacity)); break;
             case 1:
-              color = new Color((byte)200, (byte)200, (byte)200, (byte)(100f * aOP)); break;
+              color = new Color((byte)200, (byte)200, (byte)200, (byte)(100f * opacity)); break;
             case 2: 
-              color = new Color((byte)100, (byte)255, (byte)100, (byte)(200f * aOP)); break;
+              color = new Color((byte)100, (byte)255, (byte)100, (byte)(200f * opacity)); break;
             case 3: 
-              color = new Color((byte)100, (byte)100, (byte)255, (byte)(200f * aOP)); break;
+              color = new Color((byte)100, (byte)100, (byte)255, (byte)(200f * opacity)); break;
             case 4: 
-              color = new Color((byte)255, (byte)100, (byte)255, (byte)(200f * aOP)); break;
+              color = new Color((byte)255, (byte)100, (byte)255, (byte)(200f * opacity)); break;
             case 5: 
-              color = new Color((byte)255, (byte)255, (byte)100, (byte)(200f * aOP)); break;
+              color = new Color((byte)255, (byte)255, (byte)100, (byte)(200f * opacity)); break;
             case 6: 
-              color = new Color((byte)100, (byte)255, (byte)255, (byte)(200f * aOP)); break;
+              color = new Color((byte)100, (byte)255, (byte)255, (byte)(200f * opacity)); break;
             case 7: 
-              color = new Color((byte)255, (byte)200, (byte)200, (byte)(200f * aOP)); break;
+              color = new Color((byte)255, (byte)200, (byte)200, (byte)(200f * opacity)); break;
             default:
-              color = new Color((byte)255, (byte)200, (byte)200, (byte)(200f * aOP)); break;
+              color = new Color((byte)255, (byte)200, (byte)200, (byte)(200f * opacity)); break;
           }
             spriteBatch.Begin();
             // The same scatter constants place sprite i on a grid of 8 columns × 5 rows, so the
@@ -861,17 +861,17 @@ for (int sq = 1; sq <= 2; ++sq) {
       for(int i2=0; i2 < basicBleep.Length; i2++) {
       if(timer >= basicBleep[i2] - 100) {
         scrollerText = words[i2];
-        Color color2;
+        Color textColor;
         // Lines 0–13 fade out linearly toward 41472 and lines 14 onward toward 49048. Each fade is
         // over 7576 ms, and the byte cast wraps if the timer falls far enough outside this.
-        if(i2 >= 14) { i = i2 - 14; color2 = new Color((byte)((float)(49048 - timer)/7576f * 255f), (byte)((float)(49048 - timer)/7576f * 255f), (byte)((float)(49048 - timer)/7576f * 255f), (byte)((float)(49048 - timer)/7576f * 255f)); }
-        else { i = i2; color2 = new Color((byte)((float)(41472 - timer)/7576f * 255f), (byte)((float)(41472 - timer)/7576f * 255f), (byte)((float)(41472 - timer)/7576f * 255f), (byte)((float)(41472 - timer)/7576f * 255f)); }
+        if(i2 >= 14) { i = i2 - 14; textColor = new Color((byte)((float)(49048 - timer)/7576f * 255f), (byte)((float)(49048 - timer)/7576f * 255f), (byte)((float)(49048 - timer)/7576f * 255f), (byte)((float)(49048 - timer)/7576f * 255f)); }
+        else { i = i2; textColor = new Color((byte)((float)(41472 - timer)/7576f * 255f), (byte)((float)(41472 - timer)/7576f * 255f), (byte)((float)(41472 - timer)/7576f * 255f), (byte)((float)(41472 - timer)/7576f * 255f)); }
         // Once the second block starts, the first 14 lines are hidden, and i restarts at 0 so the
         // new block reuses the top rows.
         if(timer >= basicBleep[14] && i2 < 14) continue;
         spriteBatch.Begin();
         fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 + (int)(Math.Sin((double)(i2)) * ((timer - basicBleep[i] - 100) / 100)), graphics.GraphicsDevice.Viewport.Height/2 - 280 + i * 37);
-        spriteBatch.DrawString(scrollerFont, scrollerText, fontPos, color2, 0, textOrigin, 1f, SpriteEffects.None, 0.5f);
+        spriteBatch.DrawString(scrollerFont, scrollerText, fontPos, textColor, 0, textOrigin, 1f, SpriteEffects.None, 0.5f);
         spriteBatch.End();
       }
       }
@@ -888,44 +888,44 @@ for (int sq = 1; sq <= 2; ++sq) {
     fadeOutWhite(timer, 48100, 49000);
    
     if(timer >= 43400 && timer <= 73779){
-      float fadeDaPluto = (float)Math.Sin((double)((timer - 43400f) / 10000f * (Math.PI / 2.0d)));
-      if(timer >= 53400) fadeDaPluto = 1.0f;
-      fadeDaPluto /= 2.0f;
+      float rainbowFade = (float)Math.Sin((double)((timer - 43400f) / 10000f * (Math.PI / 2.0d)));
+      if(timer >= 53400) rainbowFade = 1.0f;
+      rainbowFade /= 2.0f;
       spriteBatch.Begin();
-      spriteBatch.Draw(rainbow, new Vector2(rainbow.Width, rainbow.Height), null, new Color(255, 255, 255, (byte)(fadeDaPluto * 255f)), ((timer - 43400) * 3.14f / 30000f), new Vector2(rainbow.Width/2, rainbow.Height/2), 3f, SpriteEffects.None, 0);
+      spriteBatch.Draw(rainbow, new Vector2(rainbow.Width, rainbow.Height), null, new Color(255, 255, 255, (byte)(rainbowFade * 255f)), ((timer - 43400) * 3.14f / 30000f), new Vector2(rainbow.Width/2, rainbow.Height/2), 3f, SpriteEffects.None, 0);
       spriteBatch.End();
       if(timer >= 49000 && timer <= 58796) {
-        float fadeFade = (float)Math.Sin((double)((timer - 49000f) / 9796f * Math.PI));
+        float textFade = (float)Math.Sin((double)((timer - 49000f) / 9796f * Math.PI));
         spriteBatch.Begin();
         fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 415, graphics.GraphicsDevice.Viewport.Height/2 - 5);
-        spriteBatch.DrawString(evenFont, "whenever i'm sad, i think of jorvo and get happy again", fontPos, new Color(100, 100, 100, (byte)(fadeFade * 100f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
+        spriteBatch.DrawString(evenFont, "whenever i'm sad, i think of jorvo and get happy again", fontPos, new Color(100, 100, 100, (byte)(textFade * 100f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
         fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 420, graphics.GraphicsDevice.Viewport.Height/2 - 10);
-        spriteBatch.DrawString(evenFont, "whenever i'm sad, i think of jorvo and get happy again", fontPos, new Color(0, 0, 0, (byte)(fadeFade * 255f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
+        spriteBatch.DrawString(evenFont, "whenever i'm sad, i think of jorvo and get happy again", fontPos, new Color(0, 0, 0, (byte)(textFade * 255f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
         spriteBatch.End();
       }
 
       for(int i=0; i < basicLead.Length; i++) {
         if(timer >= basicLead[i] - 200 && timer <= basicLead[i] + 1200) {
-          float aOP = (float)Math.Sin((double)((timer - (basicLead[i] - 200)) / (1400f) * Math.PI)) / 2;
+          float opacity = (float)Math.Sin((double)((timer - (basicLead[i] - 200)) / (1400f) * Math.PI)) / 2;
           Color color;
           switch((int)(i * 32.63742f / 2.157263f) % 8) {
-            case 0: color = new Color((byte)255, (byte)100, (byte)100, (byte)(200f * aOP)); break;
+            case 0: color = new Color((byte)255, (byte)100, (byte)100, (byte)(200f * opacity)); break;
             case 1:
-              color = new Color((byte)200, (byte)200, (byte)200, (byte)(100f * aOP)); break;
+              color = new Color((byte)200, (byte)200, (byte)200, (byte)(100f * opacity)); break;
             case 2: 
-              color = new Color((byte)100, (byte)255, (byte)100, (byte)(200f * aOP)); break;
+              color = new Color((byte)100, (byte)255, (byte)100, (byte)(200f * opacity)); break;
             case 3: 
-              color = new Color((byte)100, (byte)100, (byte)255, (byte)(200f * aOP)); break;
+              color = new Color((byte)100, (byte)100, (byte)255, (byte)(200f * opacity)); break;
             case 4: 
-              color = new Color((byte)255, (byte)100, (byte)255, (byte)(200f * aOP)); break;
+              color = new Color((byte)255, (byte)100, (byte)255, (byte)(200f * opacity)); break;
             case 5: 
-              color = new Color((byte)255, (byte)255, (byte)100, (byte)(200f * aOP)); break;
+              color = new Color((byte)255, (byte)255, (byte)100, (byte)(200f * opacity)); break;
             case 6: 
-              color = new Color((byte)100, (byte)255, (byte)255, (byte)(200f * aOP)); break;
+              color = new Color((byte)100, (byte)255, (byte)255, (byte)(200f * opacity)); break;
             case 7: 
-              color = new Color((byte)255, (byte)200, (byte)200, (byte)(200f * aOP)); break;
+              color = new Color((byte)255, (byte)200, (byte)200, (byte)(200f * opacity)); break;
             default:
-              color = new Color((byte)255, (byte)200, (byte)200, (byte)(200f * aOP)); break;
+              color = new Color((byte)255, (byte)200, (byte)200, (byte)(200f * opacity)); break;
           }
           // Byte subtraction wraps, so channels below 100 turn into high values, not 0.
           color.R -= 100;
@@ -940,79 +940,79 @@ for (int sq = 1; sq <= 2; ++sq) {
     justBlack(timer, 58662, 58762);
     fadeOutBlack(timer, 58762, 59000);
 
-    int zzz_timer;
+    int heartStart;
     Color col;
     col = new Color((byte)255, (byte)0, (byte)0, (byte)255);
 
-    zzz_timer = 63342;
-    if(timer >= zzz_timer) {
+    heartStart = 63342;
+    if(timer >= heartStart) {
       spriteBatch.Begin();
-      spriteBatch.Draw(heart, new Vector2(-300 + viewport.Width / 2, viewport.Height / 2 - 300), null, col, ((timer - zzz_timer + 120.00001f) * 3.14f + 0) / 10000, new Vector2(heart.Width/2, heart.Height/2), (timer - zzz_timer)/2500f, SpriteEffects.None, 0);
+      spriteBatch.Draw(heart, new Vector2(-300 + viewport.Width / 2, viewport.Height / 2 - 300), null, col, ((timer - heartStart + 120.00001f) * 3.14f + 0) / 10000, new Vector2(heart.Width/2, heart.Height/2), (timer - heartStart)/2500f, SpriteEffects.None, 0);
       spriteBatch.End();
     }
-    zzz_timer = 63598;
-    if(timer >= zzz_timer) {
+    heartStart = 63598;
+    if(timer >= heartStart) {
       spriteBatch.Begin();
-      spriteBatch.Draw(heart, new Vector2(-300 + viewport.Width / 2, viewport.Height / 2 + 300), null, col, ((timer - zzz_timer + 240.00002f) * 3.14f + 1f) / 10000, new Vector2(heart.Width/2, heart.Height/2), (timer - zzz_timer)/2500f, SpriteEffects.None, 0);
+      spriteBatch.Draw(heart, new Vector2(-300 + viewport.Width / 2, viewport.Height / 2 + 300), null, col, ((timer - heartStart + 240.00002f) * 3.14f + 1f) / 10000, new Vector2(heart.Width/2, heart.Height/2), (timer - heartStart)/2500f, SpriteEffects.None, 0);
       spriteBatch.End();
     }
-    zzz_timer = 63872;
-    if(timer >= zzz_timer) {
+    heartStart = 63872;
+    if(timer >= heartStart) {
       spriteBatch.Begin();
-      spriteBatch.Draw(heart, new Vector2(300 + viewport.Width / 2, viewport.Height / 2 - 300), null, col, ((timer - zzz_timer + 360.0f) * 3.14f + 2f) / 10000, new Vector2(heart.Width/2, heart.Height/2), (timer - zzz_timer)/2500f, SpriteEffects.None, 0);
+      spriteBatch.Draw(heart, new Vector2(300 + viewport.Width / 2, viewport.Height / 2 - 300), null, col, ((timer - heartStart + 360.0f) * 3.14f + 2f) / 10000, new Vector2(heart.Width/2, heart.Height/2), (timer - heartStart)/2500f, SpriteEffects.None, 0);
       spriteBatch.End();
     }
-    zzz_timer = 64418;
-    if(timer >= zzz_timer) {
+    heartStart = 64418;
+    if(timer >= heartStart) {
       spriteBatch.Begin();
-      spriteBatch.Draw(heart, new Vector2(viewport.Width / 2, viewport.Height / 2), null, col, ((timer - zzz_timer + 480.00003f) * 3.14f + 3f) / 6000, new Vector2(heart.Width/2, heart.Height/2), (float)(timer - zzz_timer)/1000, SpriteEffects.None, 0);
+      spriteBatch.Draw(heart, new Vector2(viewport.Width / 2, viewport.Height / 2), null, col, ((timer - heartStart + 480.00003f) * 3.14f + 3f) / 6000, new Vector2(heart.Width/2, heart.Height/2), (float)(timer - heartStart)/1000, SpriteEffects.None, 0);
       spriteBatch.End();
     }
 
     if(timer >= 58762 && timer <= 62000) {
       spriteBatch.Begin();
       scrollerText = "qorvix - will CODE for KEBAP!";
-      // stop grows 20 px per second from a 700 px head start. The loop starts at the first letter
-      // that could be on screen, and blanka limits drawing to about one screen's width plus 21
+      // scrolled grows 20 px per second from a 700 px head start. The loop starts at the first letter
+      // that could be on screen, and lettersLeft limits drawing to about one screen's width plus 21
       // letters.
-      int stop = (int)((timer-58762)/50) + 700;
-      int blanka = (int)(viewport.Width / 21) + 21;
-      for(int i = stop / 21 - viewport.Width / 21; i < scrollerText.Length && blanka > 0; i++) {
+      int scrolled = (int)((timer-58762)/50) + 700;
+      int lettersLeft = (int)(viewport.Width / 21) + 21;
+      for(int i = scrolled / 21 - viewport.Width / 21; i < scrollerText.Length && lettersLeft > 0; i++) {
         // A negative start index is clamped to 0, so the text enters from the right edge before
         // any letter has scrolled off.
         if(i < 0) i = 0;
-        blanka--;
-        string guyy35 = scrollerText.Substring(i, 1);
+        lettersLeft--;
+        string letter = scrollerText.Substring(i, 1);
         // The wave uses only seconds mod 3 plus milliseconds, so it repeats every 3 s of real time
         // regardless of the show clock.
         double sine = Math.Sin((double)((double)(gameTime.TotalRealTime.Seconds % 3) * 1000 + (double)gameTime.TotalRealTime.Milliseconds) / 3000d * Math.PI * 2d + (double)(i/10d));
-        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width - stop + i * 21, graphics.GraphicsDevice.Viewport.Height / 2 + 200 + (int)((graphics.GraphicsDevice.Viewport.Height/8) * sine));
-        spriteBatch.DrawString(scrollerFont, guyy35, fontPos, new Color(0, 0, 0, (byte)(Math.Sin((double)((timer - 58762f) / 3238f * Math.PI)) * 255d)), 0, textOrigin, 0.7f, SpriteEffects.None, 0.5f);
+        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width - scrolled + i * 21, graphics.GraphicsDevice.Viewport.Height / 2 + 200 + (int)((graphics.GraphicsDevice.Viewport.Height/8) * sine));
+        spriteBatch.DrawString(scrollerFont, letter, fontPos, new Color(0, 0, 0, (byte)(Math.Sin((double)((timer - 58762f) / 3238f * Math.PI)) * 255d)), 0, textOrigin, 0.7f, SpriteEffects.None, 0.5f);
       }
       spriteBatch.End();
     }
     if(timer >= 61900 && timer <= 66000) {
       spriteBatch.Begin();
       scrollerText = "tundrel and fizzlo - will make MUSIC for KEBAP!";
-      int stop = (int)((timer-61900)/50) + 1000;
-      int blanka = (int)(viewport.Width / 21) + 21;
-      for(int i = stop / 21 - viewport.Width / 21; i < scrollerText.Length && blanka > 0; i++) {
+      int scrolled = (int)((timer-61900)/50) + 1000;
+      int lettersLeft = (int)(viewport.Width / 21) + 21;
+      for(int i = scrolled / 21 - viewport.Width / 21; i < scrollerText.Length && lettersLeft > 0; i++) {
         if(i < 0) i = 0;
-        blanka--;
-        string guyy35 = scrollerText.Substring(i, 1);
+        lettersLeft--;
+        string letter = scrollerText.Substring(i, 1);
         double sine = Math.Sin((double)((double)(gameTime.TotalRealTime.Seconds % 3) * 1000 + (double)gameTime.TotalRealTime.Milliseconds) / 3000d * Math.PI * 2d + (double)(i/10d));
-        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width - stop + i * 21, graphics.GraphicsDevice.Viewport.Height / 2 + 200 + (int)((graphics.GraphicsDevice.Viewport.Height/8) * sine));
-        spriteBatch.DrawString(scrollerFont, guyy35, fontPos, new Color(0, 0, 0, (byte)(Math.Sin((double)((timer - 61900f) / 4100f * Math.PI)) * 255d)), 0, textOrigin, 0.7f, SpriteEffects.None, 0.5f);
+        fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width - scrolled + i * 21, graphics.GraphicsDevice.Viewport.Height / 2 + 200 + (int)((graphics.GraphicsDevice.Viewport.Height/8) * sine));
+        spriteBatch.DrawString(scrollerFont, letter, fontPos, new Color(0, 0, 0, (byte)(Math.Sin((double)((timer - 61900f) / 4100f * Math.PI)) * 255d)), 0, textOrigin, 0.7f, SpriteEffects.None, 0.5f);
       }
       spriteBatch.End();
     }
     if(timer >= 65001 && timer <= 72000) {
-      float fadeFade = (float)Math.Sin((double)((timer - 65001f) / 6999f * Math.PI));
+      float textFade = (float)Math.Sin((double)((timer - 65001f) / 6999f * Math.PI));
       spriteBatch.Begin();
       fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 465, graphics.GraphicsDevice.Viewport.Height/2 - 5);
-      spriteBatch.DrawString(evenFont, "fly higher my dear cat, fly higher and see the stars. they were here first.", fontPos, new Color(0, 0, 0, (byte)(fadeFade * 200f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
+      spriteBatch.DrawString(evenFont, "fly higher my dear cat, fly higher and see the stars. they were here first.", fontPos, new Color(0, 0, 0, (byte)(textFade * 200f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
       fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 470, graphics.GraphicsDevice.Viewport.Height/2 - 10);
-      spriteBatch.DrawString(evenFont, "fly higher my dear cat, fly higher and see the stars. they were here first.", fontPos, new Color(0, 0, 0, (byte)(fadeFade * 255f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
+      spriteBatch.DrawString(evenFont, "fly higher my dear cat, fly higher and see the stars. they were here first.", fontPos, new Color(0, 0, 0, (byte)(textFade * 255f)), 0, textOrigin, 0.22f, SpriteEffects.None, 0.5f);
       spriteBatch.End();
     }
     fadeInBlack(timer, 69779, 73779);
@@ -1131,12 +1131,12 @@ if(timer >= 81500 && timer < 82600) {
     if(timer >= 106135) {
 
     if(timer >= 121746 && timer <= 158897){
-    float fadeD2 = (float)(timer-121746f)/1254f;
-      if((timer-121746f)/1254f > 0.7f) fadeD2 = 0.7f;
-      if(timer >= 155897) fadeD2 = 1f - ((timer-155897f)/3000f);
-      if(fadeD2 > 0.0f) {
+    float sunFade = (float)(timer-121746f)/1254f;
+      if((timer-121746f)/1254f > 0.7f) sunFade = 0.7f;
+      if(timer >= 155897) sunFade = 1f - ((timer-155897f)/3000f);
+      if(sunFade > 0.0f) {
       spriteBatch.Begin();
-      spriteBatch.Draw(sun, new Vector2(sun.Width, sun.Height), null, new Color(200, 100, 100, (byte)(fadeD2 * 255f)), timer/5000f, new Vector2(sun.Width/2, sun.Height/2), 3f, SpriteEffects.None, 0);
+      spriteBatch.Draw(sun, new Vector2(sun.Width, sun.Height), null, new Color(200, 100, 100, (byte)(sunFade * 255f)), timer/5000f, new Vector2(sun.Width/2, sun.Height/2), 3f, SpriteEffects.None, 0);
        spriteBatch.End(); }
     }
 
@@ -1173,11 +1173,11 @@ if(timer >= 81500 && timer < 82600) {
           // 50-entry greetings array.
           int i2 = (i + 229) / 2 - 229;
           if(i2 >= 50 || i2 < 0) continue;
-          float aOP = (float)Math.Sin((double)((timer - (basicBass[i] - 100)) / (5000f) * Math.PI));
+          float opacity = (float)Math.Sin((double)((timer - (basicBass[i] - 100)) / (5000f) * Math.PI));
           // There are ten rows per screen, so greetings reuse rows every 10 hits. Entry 49 is
           // longer, so it is shifted left and drawn smaller.
           fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 465 - ((i2 == 49) ? 15 : 0), graphics.GraphicsDevice.Viewport.Height/2 - 250 + (i2 % 10) * 50);
-          spriteBatch.DrawString(scrollerFont, "=> " + greetings[i2], fontPos, new Color(255, 255, 255, (byte)(aOP * 200f)), 0, textOrigin, (i2 == 49) ? 0.5f : 0.7f, SpriteEffects.None, 0.5f);
+          spriteBatch.DrawString(scrollerFont, "=> " + greetings[i2], fontPos, new Color(255, 255, 255, (byte)(opacity * 200f)), 0, textOrigin, (i2 == 49) ? 0.5f : 0.7f, SpriteEffects.None, 0.5f);
         }
       }
       spriteBatch.End();
@@ -1356,26 +1356,26 @@ if(timer >= 81500 && timer < 82600) {
     spriteBatch.Begin();
       for(i=0; i < 10; ++i) {
       scrollerText = "ready";
-      Color color5 = new Color((byte)0, (byte)0, (byte)0, (byte)100);
-      if(i == 0) { scrollerText = "fuck this shit"; color5 = new Color((byte)255, (byte)0, (byte)0, (byte)255); }
-      if(i == 4) { scrollerText = "scheisse!"; color5 = new Color((byte)0, (byte)0, (byte)0, (byte)255); }
-      if(i == 6) { scrollerText = "vorn"; color5 = new Color((byte)0, (byte)255, (byte)0, (byte)255); }
-      if(i == 7) { scrollerText = "vorn"; color5 = new Color((byte)0, (byte)255, (byte)0, (byte)255); }
+      Color textColor = new Color((byte)0, (byte)0, (byte)0, (byte)100);
+      if(i == 0) { scrollerText = "fuck this shit"; textColor = new Color((byte)255, (byte)0, (byte)0, (byte)255); }
+      if(i == 4) { scrollerText = "scheisse!"; textColor = new Color((byte)0, (byte)0, (byte)0, (byte)255); }
+      if(i == 6) { scrollerText = "vorn"; textColor = new Color((byte)0, (byte)255, (byte)0, (byte)255); }
+      if(i == 7) { scrollerText = "vorn"; textColor = new Color((byte)0, (byte)255, (byte)0, (byte)255); }
       fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 250 + (float)Math.Sin((double)(i * (timer - 16000f)/400f)) * 400f + ((i == 0) ? (float)(timer - 18000f)/3f*-1f : (float)(timer - 16000f)/100f), graphics.GraphicsDevice.Viewport.Height/2 - 140 + (float)Math.Sin((double)(-i * (timer - 16000f)/600f)) * 200f);
       // When i is 0, the text always draws from 17800. Other lines blink, showing when timer*i mod
       // 200 is below 150.
       if((timer * i % 200 < 150 || i == 0) && timer >= 17800)
-      spriteBatch.DrawString(evenFont, scrollerText, fontPos, color5, 0, textOrigin, (i == 0) ? 2.0f : 1.0f, SpriteEffects.None, 0.5f);
+      spriteBatch.DrawString(evenFont, scrollerText, fontPos, textColor, 0, textOrigin, (i == 0) ? 2.0f : 1.0f, SpriteEffects.None, 0.5f);
       }
       spriteBatch.End();
 
       long fadeTo;
       fadeTo = 0;
-      Color fade5 = new Color((byte)fadeTo, (byte)fadeTo, (byte)fadeTo);
+      Color fadeColor = new Color((byte)fadeTo, (byte)fadeTo, (byte)fadeTo);
       if(fadeTo != 255)
       {
-        diffuseLightColor = new Color((byte)(fade5.R * 2 > 255 ? 255 : fade5.R * 2), (byte)(fade5.G * 2 > 255 ? 255 : fade5.G * 2), (byte)(fade5.B * 2 > 255 ? 255 : fade5.B * 2), (byte)50).ToVector4();
-        ambientLightColor = new Color((byte)fade5.R, (byte)(fade5.G/4), (byte)fade5.B, (byte)10).ToVector4();
+        diffuseLightColor = new Color((byte)(fadeColor.R * 2 > 255 ? 255 : fadeColor.R * 2), (byte)(fadeColor.G * 2 > 255 ? 255 : fadeColor.G * 2), (byte)(fadeColor.B * 2 > 255 ? 255 : fadeColor.B * 2), (byte)50).ToVector4();
+        ambientLightColor = new Color((byte)fadeColor.R, (byte)(fadeColor.G/4), (byte)fadeColor.B, (byte)10).ToVector4();
         ambientColorParameter.SetValue(ambientLightColor);
         lightColorParameter.SetValue(diffuseLightColor);
         Vector3 modelPosition;
