@@ -232,7 +232,7 @@ namespace TelvaTra
 
         // Drawing needs the sphere, so a load failure closes the game.
         try { sphere = content.Load<Model>("Sphere"); }
-        catch (Exception exc) { MessageBox.Show("failure: " + exc.Message + ":" + exc.StackTrace.ToString()); Exit(); }
+        catch (Exception exc) { MessageBox.Show("failure: " + exc.Message + ":" + exc.StackTrace); Exit(); }
 
             // audio
         try { audioEngine   = new AudioEngine("data\\\\audioEngine.dat"); } catch (Exception exc) { MessageBox.Show("audioEngine fail\n" + exc.Message);}
@@ -427,8 +427,6 @@ namespace TelvaTra
       diffuseLightDirection.Normalize();
       diffuseLightColor = new Color((byte)100, (byte)100, (byte)100, (byte)255).ToVector4();
       ambientLightColor = new Color((byte)5, (byte)5, (byte)5, (byte)255).ToVector4();
-    Effect effect;
-    effect = vertexLightingEffect;
 
     lightColorParameter = vertexLightingEffect.Parameters["lightColor"];
     lightDirectionParameter = vertexLightingEffect.Parameters["lightDirection"];
@@ -538,7 +536,7 @@ namespace TelvaTra
         // Each channel is doubled with a cap of 255, because a byte cast on its own would wrap
         // around.
         diffuseLightColor = new Color((byte)(fadeColor.R * 2 > 255 ? 255 : fadeColor.R * 2), (byte)(fadeColor.G * 2 > 255 ? 255 : fadeColor.G * 2), (byte)(fadeColor.B * 2 > 255 ? 255 : fadeColor.B * 2), (byte)10).ToVector4();
-        ambientLightColor = new Color((byte)fadeColor.R, (byte)fadeColor.G, (byte)fadeColor.B, (byte)5).ToVector4();
+        ambientLightColor = new Color(fadeColor.R, fadeColor.G, fadeColor.B, (byte)5).ToVector4();
         ambientColorParameter.SetValue(ambientLightColor);
         lightColorParameter.SetValue(diffuseLightColor);
         Vector3 modelPosition;
@@ -657,7 +655,7 @@ namespace TelvaTra
       if(fadeTo != 255)
       {
         diffuseLightColor = new Color((byte)(fadeColor.R * 2 > 255 ? 255 : fadeColor.R * 2), (byte)(fadeColor.G * 2 > 255 ? 255 : fadeColor.G * 2), (byte)(fadeColor.B * 2 > 255 ? 255 : fadeColor.B * 2), (byte)200).ToVector4();
-        ambientLightColor = new Color((byte)fadeColor.R, (byte)fadeColor.G, (byte)fadeColor.B, (byte)105).ToVector4();
+        ambientLightColor = new Color(fadeColor.R, fadeColor.G, fadeColor.B, (byte)105).ToVector4();
         ambientColorParameter.SetValue(ambientLightColor);
         lightColorParameter.SetValue(diffuseLightColor);
         Vector3 modelPosition;
@@ -735,34 +733,34 @@ namespace TelvaTra
       // The scatter for consecutive notes here is over 28 slots. Case 27 and higher fall to
       // default, the centre.
       switch((int)(sceneNo * 13.237419f / 3.157263f) % 28) {
-        case 0: modelPosition = new Vector3(-7.2f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 1: modelPosition = new Vector3(-7.2f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 2: modelPosition = new Vector3(-5.2f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 3: modelPosition = new Vector3(-2.5f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 4: modelPosition = new Vector3(7.2f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 5: modelPosition = new Vector3(5.2f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 6: modelPosition = new Vector3(2.5f, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 7: modelPosition = new Vector3(0, 2.13f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 8: modelPosition = new Vector3(0, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 9: modelPosition = new Vector3(0f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 10: modelPosition = new Vector3(-5.2f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 11: modelPosition = new Vector3(-2.5f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 12: modelPosition = new Vector3(2.5f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 13: modelPosition = new Vector3(5.2f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 14: modelPosition = new Vector3(7.2f, -0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 15: modelPosition = new Vector3(2.5f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 16: modelPosition = new Vector3(-2.5f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 17: modelPosition = new Vector3(-5.2f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 18: modelPosition = new Vector3(5.2f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 19: modelPosition = new Vector3(7.2f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 20: modelPosition = new Vector3(-7.2f, -2.5f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 21: modelPosition = new Vector3(2.5f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 22: modelPosition = new Vector3(-2.5f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 23: modelPosition = new Vector3(-5.2f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 24: modelPosition = new Vector3(5.2f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 25: modelPosition = new Vector3(7.2f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
-        case 26: modelPosition = new Vector3(-7.2f, -4.8f, 0f + -0.2f*(float)spherePush + -5f); break;
-        default: modelPosition = new Vector3(0f, 0f - 0.18f, 0f + -0.2f*(float)spherePush + -5f); break;
+        case 0: modelPosition = new Vector3(-7.2f, -0.18f, 0f + -0.2f*spherePush + -5f); break;
+        case 1: modelPosition = new Vector3(-7.2f, 2.13f, 0f + -0.2f*spherePush + -5f); break;
+        case 2: modelPosition = new Vector3(-5.2f, 2.13f, 0f + -0.2f*spherePush + -5f); break;
+        case 3: modelPosition = new Vector3(-2.5f, 2.13f, 0f + -0.2f*spherePush + -5f); break;
+        case 4: modelPosition = new Vector3(7.2f, 2.13f, 0f + -0.2f*spherePush + -5f); break;
+        case 5: modelPosition = new Vector3(5.2f, 2.13f, 0f + -0.2f*spherePush + -5f); break;
+        case 6: modelPosition = new Vector3(2.5f, 2.13f, 0f + -0.2f*spherePush + -5f); break;
+        case 7: modelPosition = new Vector3(0, 2.13f, 0f + -0.2f*spherePush + -5f); break;
+        case 8: modelPosition = new Vector3(0, -2.5f, 0f + -0.2f*spherePush + -5f); break;
+        case 9: modelPosition = new Vector3(0f, -4.8f, 0f + -0.2f*spherePush + -5f); break;
+        case 10: modelPosition = new Vector3(-5.2f, -0.18f, 0f + -0.2f*spherePush + -5f); break;
+        case 11: modelPosition = new Vector3(-2.5f, -0.18f, 0f + -0.2f*spherePush + -5f); break;
+        case 12: modelPosition = new Vector3(2.5f, -0.18f, 0f + -0.2f*spherePush + -5f); break;
+        case 13: modelPosition = new Vector3(5.2f, -0.18f, 0f + -0.2f*spherePush + -5f); break;
+        case 14: modelPosition = new Vector3(7.2f, -0.18f, 0f + -0.2f*spherePush + -5f); break;
+        case 15: modelPosition = new Vector3(2.5f, -2.5f, 0f + -0.2f*spherePush + -5f); break;
+        case 16: modelPosition = new Vector3(-2.5f, -2.5f, 0f + -0.2f*spherePush + -5f); break;
+        case 17: modelPosition = new Vector3(-5.2f, -2.5f, 0f + -0.2f*spherePush + -5f); break;
+        case 18: modelPosition = new Vector3(5.2f, -2.5f, 0f + -0.2f*spherePush + -5f); break;
+        case 19: modelPosition = new Vector3(7.2f, -2.5f, 0f + -0.2f*spherePush + -5f); break;
+        case 20: modelPosition = new Vector3(-7.2f, -2.5f, 0f + -0.2f*spherePush + -5f); break;
+        case 21: modelPosition = new Vector3(2.5f, -4.8f, 0f + -0.2f*spherePush + -5f); break;
+        case 22: modelPosition = new Vector3(-2.5f, -4.8f, 0f + -0.2f*spherePush + -5f); break;
+        case 23: modelPosition = new Vector3(-5.2f, -4.8f, 0f + -0.2f*spherePush + -5f); break;
+        case 24: modelPosition = new Vector3(5.2f, -4.8f, 0f + -0.2f*spherePush + -5f); break;
+        case 25: modelPosition = new Vector3(7.2f, -4.8f, 0f + -0.2f*spherePush + -5f); break;
+        case 26: modelPosition = new Vector3(-7.2f, -4.8f, 0f + -0.2f*spherePush + -5f); break;
+        default: modelPosition = new Vector3(0f, 0f - 0.18f, 0f + -0.2f*spherePush + -5f); break;
       }
 
       Vector3 modelRotation = new Vector3((float)(timer + 100 * Math.Sin(0.9d))/12000f, (float)(timer + 100 * Math.Sin(2d))/8000, (float)(timer + 50 * Math.Sin(0d))/5000);
@@ -812,7 +810,7 @@ for (int sq = 1; sq <= 2; ++sq) {
         }
       spriteBatch.Begin();
        // bitmapx and bitmapy are computed but not used here.
-       spriteBatch.Draw(square, new Vector2(88 + (int)(column*185), 88 + (int)(row*109)), null, new Color((byte)(diffuseLightColor.X * 255f), (byte)(diffuseLightColor.Y * 255f), (byte)(diffuseLightColor.Z * 255f), (byte)(diffuseLightColor.W * 255f)), 0f, new Vector2(square.Width/2, square.Height/2), 0.5f, SpriteEffects.None, 0);
+       spriteBatch.Draw(square, new Vector2(88 + column*185, 88 + row*109), null, new Color((byte)(diffuseLightColor.X * 255f), (byte)(diffuseLightColor.Y * 255f), (byte)(diffuseLightColor.Z * 255f), (byte)(diffuseLightColor.W * 255f)), 0f, new Vector2(square.Width/2, square.Height/2), 0.5f, SpriteEffects.None, 0);
        spriteBatch.End();
 }
 
@@ -976,7 +974,7 @@ for (int sq = 1; sq <= 2; ++sq) {
       // that could be on screen, and lettersLeft limits drawing to about one screen's width plus 21
       // letters.
       int scrolled = (int)((timer-58762)/50) + 700;
-      int lettersLeft = (int)(viewport.Width / 21) + 21;
+      int lettersLeft = viewport.Width / 21 + 21;
       for(int i = scrolled / 21 - viewport.Width / 21; i < scrollerText.Length && lettersLeft > 0; i++) {
         // A negative start index is clamped to 0, so the text enters from the right edge before
         // any letter has scrolled off.
@@ -985,7 +983,7 @@ for (int sq = 1; sq <= 2; ++sq) {
         string letter = scrollerText.Substring(i, 1);
         // The wave uses only seconds mod 3 plus milliseconds, so it repeats every 3 s of real time
         // regardless of the show clock.
-        double sine = Math.Sin((double)((double)(gameTime.TotalRealTime.Seconds % 3) * 1000 + (double)gameTime.TotalRealTime.Milliseconds) / 3000d * Math.PI * 2d + (double)(i/10d));
+        double sine = Math.Sin(((double)(gameTime.TotalRealTime.Seconds % 3) * 1000 + (double)gameTime.TotalRealTime.Milliseconds) / 3000d * Math.PI * 2d + i/10d);
         fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width - scrolled + i * 21, graphics.GraphicsDevice.Viewport.Height / 2 + 200 + (int)((graphics.GraphicsDevice.Viewport.Height/8) * sine));
         spriteBatch.DrawString(scrollerFont, letter, fontPos, new Color(0, 0, 0, (byte)(Math.Sin((double)((timer - 58762f) / 3238f * Math.PI)) * 255d)), 0, textOrigin, 0.7f, SpriteEffects.None, 0.5f);
       }
@@ -995,12 +993,12 @@ for (int sq = 1; sq <= 2; ++sq) {
       spriteBatch.Begin();
       scrollerText = "tundrel and fizzlo - will make MUSIC for KEBAP!";
       int scrolled = (int)((timer-61900)/50) + 1000;
-      int lettersLeft = (int)(viewport.Width / 21) + 21;
+      int lettersLeft = viewport.Width / 21 + 21;
       for(int i = scrolled / 21 - viewport.Width / 21; i < scrollerText.Length && lettersLeft > 0; i++) {
         if(i < 0) i = 0;
         lettersLeft--;
         string letter = scrollerText.Substring(i, 1);
-        double sine = Math.Sin((double)((double)(gameTime.TotalRealTime.Seconds % 3) * 1000 + (double)gameTime.TotalRealTime.Milliseconds) / 3000d * Math.PI * 2d + (double)(i/10d));
+        double sine = Math.Sin(((double)(gameTime.TotalRealTime.Seconds % 3) * 1000 + (double)gameTime.TotalRealTime.Milliseconds) / 3000d * Math.PI * 2d + i/10d);
         fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width - scrolled + i * 21, graphics.GraphicsDevice.Viewport.Height / 2 + 200 + (int)((graphics.GraphicsDevice.Viewport.Height/8) * sine));
         spriteBatch.DrawString(scrollerFont, letter, fontPos, new Color(0, 0, 0, (byte)(Math.Sin((double)((timer - 61900f) / 4100f * Math.PI)) * 255d)), 0, textOrigin, 0.7f, SpriteEffects.None, 0.5f);
       }
@@ -1032,27 +1030,27 @@ for (int sq = 1; sq <= 2; ++sq) {
       }
         if(timer <= 30164)
         {
-          sineEffect.Parameters["colorred"].SetValue((float)(0.4f*(timer-28164)/2000));
-          sineEffect.Parameters["colorgreen"].SetValue((float)(0.1f*(timer-28164)/2000));
-          sineEffect.Parameters["colorblue"].SetValue((float)(0.1f*(timer-28164)/2000));
-          sineEffect.Parameters["desaturate"].SetValue((float)(0.7f*(timer-28164)/2000));
+          sineEffect.Parameters["colorred"].SetValue(0.4f*(timer-28164)/2000);
+          sineEffect.Parameters["colorgreen"].SetValue(0.1f*(timer-28164)/2000);
+          sineEffect.Parameters["colorblue"].SetValue(0.1f*(timer-28164)/2000);
+          sineEffect.Parameters["desaturate"].SetValue(0.7f*(timer-28164)/2000);
         } else {
-          sineEffect.Parameters["colorred"].SetValue((float)(0.4f));
-          sineEffect.Parameters["colorgreen"].SetValue((float)(0.1f));
-          sineEffect.Parameters["colorblue"].SetValue((float)(0.1f));
-          sineEffect.Parameters["desaturate"].SetValue((float)(0.7f));
+          sineEffect.Parameters["colorred"].SetValue(0.4f);
+          sineEffect.Parameters["colorgreen"].SetValue(0.1f);
+          sineEffect.Parameters["colorblue"].SetValue(0.1f);
+          sineEffect.Parameters["desaturate"].SetValue(0.7f);
         }
       if(timer >= 48050) {
         // From 48050 to 49000 (950 ms) the wave settings are ramped out, and colour is pushed
         // toward white to hand off to the white flash.
-        sineEffect.Parameters["height"].SetValue(0.5f+(float)(timer-43164)/10000f-(float)1.0f*(float)(timer-48050)/950f);
+        sineEffect.Parameters["height"].SetValue(0.5f+(float)(timer-43164)/10000f-1.0f*(float)(timer-48050)/950f);
         sineEffect.Parameters["sinus"].SetValue((timer/3000f));
-        sineEffect.Parameters["weight"].SetValue((0.2f+(float)(timer-43164)/20000f-(float)0.3f*(float)(timer-48050)/950f));
-        sineEffect.Parameters["power"].SetValue((1.0f-(float)1.0f*(timer-48050)/950));
-        sineEffect.Parameters["colorred"].SetValue((float)(0.4f+1.0f*(timer-48050)/950));
-        sineEffect.Parameters["colorgreen"].SetValue((float)(0.1f+3.0f*(timer-48050)/950));
-        sineEffect.Parameters["colorblue"].SetValue((float)(0.1f+3.0f*(timer-48050)/950));
-        sineEffect.Parameters["desaturate"].SetValue((float)(0.7f-0.7f*(timer-48050)/950));
+        sineEffect.Parameters["weight"].SetValue((0.2f+(float)(timer-43164)/20000f-0.3f*(float)(timer-48050)/950f));
+        sineEffect.Parameters["power"].SetValue((1.0f-1.0f*(timer-48050)/950));
+        sineEffect.Parameters["colorred"].SetValue(0.4f+1.0f*(timer-48050)/950);
+        sineEffect.Parameters["colorgreen"].SetValue(0.1f+3.0f*(timer-48050)/950);
+        sineEffect.Parameters["colorblue"].SetValue(0.1f+3.0f*(timer-48050)/950);
+        sineEffect.Parameters["desaturate"].SetValue(0.7f-0.7f*(timer-48050)/950);
       }
       DrawFullscreenQuad(resolveTarget, viewport.Width, viewport.Height, sineEffect, ShowBuffer);
     }
@@ -1091,34 +1089,34 @@ for (int sq = 1; sq <= 2; ++sq) {
         spriteBatch.End();
 if(timer >= 81500 && timer < 82600) {
       spriteBatch.Begin();
-      spriteBatch.Draw(cross, new Vector2(720, 200), null, new Color((byte)(100f-(float)((float)(timer-81500f)/1100f*100f)), (byte)0, (byte)0, (byte)255), timer/2000f, new Vector2(cross.Width/2, cross.Height/2), 0.5f, SpriteEffects.None, 0);
+      spriteBatch.Draw(cross, new Vector2(720, 200), null, new Color((byte)(100f-(timer-81500f)/1100f*100f), (byte)0, (byte)0, (byte)255), timer/2000f, new Vector2(cross.Width/2, cross.Height/2), 0.5f, SpriteEffects.None, 0);
       spriteBatch.End();
 }
  if(timer >= 82600) {
       spriteBatch.Begin();
-      spriteBatch.Draw(cross, new Vector2(720, 200), null, new Color((byte)(0), (byte)0, (byte)0, (byte)255), timer/2000f, new Vector2(cross.Width/2, cross.Height/2), 0.5f+(float)((float)(timer-82600f)/1000f*10f), SpriteEffects.None, 0);
+      spriteBatch.Draw(cross, new Vector2(720, 200), null, new Color((byte)(0), (byte)0, (byte)0, (byte)255), timer/2000f, new Vector2(cross.Width/2, cross.Height/2), 0.5f+(timer-82600f)/1000f*10f, SpriteEffects.None, 0);
       spriteBatch.End();
 }
  } else
     if(timer > 85298 && timer <= 89811){
     // The cross shrinks by 10.5 scale per 500 ms from 27.48, reaching 0 after about 1309 ms. Until
     // then the zoom-out runs, and afterwards the tilt-and-zoom branch takes over.
-    if((27.48f - (float)((float)(timer-85298f)/500f * 10.5f)) > 0.0f) {
+    if((27.48f - (timer-85298f)/500f * 10.5f) > 0.0f) {
         spriteBatch.Begin();
         spriteBatch.Draw(demodress2, new Vector2(0, -300), null, new Color(255, 255, 255, 255), 0f, new Vector2(0,0), 1.6f, SpriteEffects.None, 0f);
         spriteBatch.End();
       spriteBatch.Begin();
-      spriteBatch.Draw(cross, new Vector2(720, 200), null, new Color((byte)0, (byte)0, (byte)0, (byte)255), timer/2000f, new Vector2(cross.Width/2, cross.Height/2), (27.48f - (float)((float)(timer-85298f)/500f * 10.5f)), SpriteEffects.None, 0);
+      spriteBatch.Draw(cross, new Vector2(720, 200), null, new Color((byte)0, (byte)0, (byte)0, (byte)255), timer/2000f, new Vector2(cross.Width/2, cross.Height/2), (27.48f - (timer-85298f)/500f * 10.5f), SpriteEffects.None, 0);
       spriteBatch.End();
     } else if(timer >= 86613 && timer <= 88000) {
         spriteBatch.Begin();
         // Over 1387 ms this slides, rotates by up to -pi/4 and grows to scale 5.6. It ends exactly
         // at the fixed pose drawn in the last branch.
-        spriteBatch.Draw(demodress2, new Vector2(-(float)((timer-86613f)/1387f)*3156f, (float)((timer-86613f)/1387f)*-201f - 300), null, new Color(255, 255, 255, 255), -(float)((timer-86613f)/1387f)*0.7853982f, new Vector2(0,0), 1.6f+(float)(timer-86613f)/1387f*4f, SpriteEffects.None, 0f);
+        spriteBatch.Draw(demodress2, new Vector2(-(timer-86613f)/1387f*3156f, (timer-86613f)/1387f*-201f - 300), null, new Color(255, 255, 255, 255), -(timer-86613f)/1387f*MathHelper.PiOver4, new Vector2(0,0), 1.6f+(float)(timer-86613f)/1387f*4f, SpriteEffects.None, 0f);
         spriteBatch.End();
   } else {
         spriteBatch.Begin();
-        spriteBatch.Draw(demodress2, new Vector2(-3156, -501f), null, new Color(255, 255, 255, 255), -0.7853982f, new Vector2(0,0), 5.6f, SpriteEffects.None, 0f);
+        spriteBatch.Draw(demodress2, new Vector2(-3156, -501f), null, new Color(255, 255, 255, 255), -MathHelper.PiOver4, new Vector2(0,0), 5.6f, SpriteEffects.None, 0f);
         spriteBatch.End();
       spriteBatch.Begin();
       spriteBatch.Draw(marker, new Vector2(540, -50), null, new Color((byte)(100d+Math.Sin((double)(timer/100f))*155d), (byte)0, (byte)0, 120), 0.16f, new Vector2(0, 0), 1.5f, SpriteEffects.None, 0);
@@ -1131,7 +1129,7 @@ if(timer >= 81500 && timer < 82600) {
     if(timer >= 106135) {
 
     if(timer >= 121746 && timer <= 158897){
-    float sunFade = (float)(timer-121746f)/1254f;
+    float sunFade = (timer-121746f)/1254f;
       if((timer-121746f)/1254f > 0.7f) sunFade = 0.7f;
       if(timer >= 155897) sunFade = 1f - ((timer-155897f)/3000f);
       if(sunFade > 0.0f) {
@@ -1193,15 +1191,15 @@ if(timer >= 81500 && timer < 82600) {
       sineEffect.Parameters["power"].SetValue((0.4f));
         if(timer <= 138662)
         {
-          sineEffect.Parameters["colorred"].SetValue((float)(0.03f*(timer-136662)/2000));
-          sineEffect.Parameters["colorgreen"].SetValue((float)(0.00f*(timer-136662)/2000));
-          sineEffect.Parameters["colorblue"].SetValue((float)(0.00f*(timer-136662)/2000));
-          sineEffect.Parameters["desaturate"].SetValue((float)(0.00f*(timer-136662)/2000));
+          sineEffect.Parameters["colorred"].SetValue(0.03f*(timer-136662)/2000);
+          sineEffect.Parameters["colorgreen"].SetValue(0.00f*(timer-136662)/2000);
+          sineEffect.Parameters["colorblue"].SetValue(0.00f*(timer-136662)/2000);
+          sineEffect.Parameters["desaturate"].SetValue(0.00f*(timer-136662)/2000);
         } else {
-          sineEffect.Parameters["colorred"].SetValue((float)(0.03f));
-          sineEffect.Parameters["colorgreen"].SetValue((float)(0.00f));
-          sineEffect.Parameters["colorblue"].SetValue((float)(0.00f));
-          sineEffect.Parameters["desaturate"].SetValue((float)(0.00f));
+          sineEffect.Parameters["colorred"].SetValue(0.03f);
+          sineEffect.Parameters["colorgreen"].SetValue(0.00f);
+          sineEffect.Parameters["colorblue"].SetValue(0.00f);
+          sineEffect.Parameters["desaturate"].SetValue(0.00f);
         }
       DrawFullscreenQuad(resolveTarget, viewport.Width, viewport.Height, sineEffect, ShowBuffer);
     }
@@ -1361,7 +1359,7 @@ if(timer >= 81500 && timer < 82600) {
       if(i == 4) { scrollerText = "scheisse!"; textColor = new Color((byte)0, (byte)0, (byte)0, (byte)255); }
       if(i == 6) { scrollerText = "vorn"; textColor = new Color((byte)0, (byte)255, (byte)0, (byte)255); }
       if(i == 7) { scrollerText = "vorn"; textColor = new Color((byte)0, (byte)255, (byte)0, (byte)255); }
-      fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 250 + (float)Math.Sin((double)(i * (timer - 16000f)/400f)) * 400f + ((i == 0) ? (float)(timer - 18000f)/3f*-1f : (float)(timer - 16000f)/100f), graphics.GraphicsDevice.Viewport.Height/2 - 140 + (float)Math.Sin((double)(-i * (timer - 16000f)/600f)) * 200f);
+      fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width / 2 - 250 + (float)Math.Sin((double)(i * (timer - 16000f)/400f)) * 400f + ((i == 0) ? (timer - 18000f)/3f*-1f : (timer - 16000f)/100f), graphics.GraphicsDevice.Viewport.Height/2 - 140 + (float)Math.Sin((double)(-i * (timer - 16000f)/600f)) * 200f);
       // When i is 0, the text always draws from 17800. Other lines blink, showing when timer*i mod
       // 200 is below 150.
       if((timer * i % 200 < 150 || i == 0) && timer >= 17800)
@@ -1375,7 +1373,7 @@ if(timer >= 81500 && timer < 82600) {
       if(fadeTo != 255)
       {
         diffuseLightColor = new Color((byte)(fadeColor.R * 2 > 255 ? 255 : fadeColor.R * 2), (byte)(fadeColor.G * 2 > 255 ? 255 : fadeColor.G * 2), (byte)(fadeColor.B * 2 > 255 ? 255 : fadeColor.B * 2), (byte)50).ToVector4();
-        ambientLightColor = new Color((byte)fadeColor.R, (byte)(fadeColor.G/4), (byte)fadeColor.B, (byte)10).ToVector4();
+        ambientLightColor = new Color(fadeColor.R, (byte)(fadeColor.G/4), fadeColor.B, (byte)10).ToVector4();
         ambientColorParameter.SetValue(ambientLightColor);
         lightColorParameter.SetValue(diffuseLightColor);
         Vector3 modelPosition;
@@ -1422,13 +1420,12 @@ if(timer >= 81500 && timer < 82600) {
         g.Vertices[0].SetSource(mesh.VertexBuffer, part.StreamOffset, part.VertexStride);
         g.VertexDeclaration = part.VertexDeclaration;
         g.Indices = mesh.IndexBuffer;
-      Vector3 modelRotation = new Vector3((float)rotation.X, (float)rotation.Y, (float)rotation.Z);
         Matrix[] transforms = new Matrix[model.Bones.Count];
         model.CopyAbsoluteBoneTransformsTo(transforms);
         // Rotation is applied Z, then Y, then X, before translation. The position is stretched by
         // (2, 2.4, 3), so scene coordinates are not world units.
         world =
-          transforms[mesh.ParentBone.Index] * Matrix.CreateRotationZ(modelRotation.Z) * Matrix.CreateRotationY(modelRotation.Y) * Matrix.CreateRotationX(modelRotation.X) *
+          transforms[mesh.ParentBone.Index] * Matrix.CreateRotationZ(rotation.Z) * Matrix.CreateRotationY(rotation.Y) * Matrix.CreateRotationX(rotation.X) *
           Matrix.CreateTranslation(modelPosition * new Vector3(2f, 2.4f,3f));
         // worldParameter is the parameter looked up on vertexLightingEffect in Draw, so the effect
         // passed in must be that effect for the world matrix to take.
@@ -1470,7 +1467,7 @@ if(timer >= 81500 && timer < 82600) {
   void fadeBass(long timer, int start, int end) {
     // The peak sits 70 ms before the midpoint. For a 300 ms bass window starting at 1000, mid is
     // 1080: 80 ms of rise, then 220 ms of decay.
-    int mid = start + (int)((end - start) / 2) - 70;
+    int mid = start + (end - start) / 2 - 70;
     fader(timer, start, mid, 10, 10, 10, 1);
     fader(timer, mid, end, 10, 10, 10, 0);
   }
